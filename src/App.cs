@@ -572,6 +572,12 @@ public partial class App : MonoBehaviour
         UserProperty.ProductLevelDic[productType]++;
         return true;
     }
+
+    // 다음 레벨이 테이블에 있어야 레벨업 가능
+    private bool allowLevelUp<T>(int currentLevel, Dictionary<int, T> table)
+    {
+        return table.ContainsKey(currentLevel + 1);
+    }
     #endregion
 
     #region 입력 블럭
@@ -1938,7 +1944,7 @@ public partial class App : MonoBehaviour
         }
     }
 
-    public void ShowOneButtonPopup(string title, string content, string button, Action onClose, bool isShowButtonOnlyForAndroid, int _height = 120)
+    public void ShowOneButtonPopup(string title, string content, string button, Action onClose, bool isShowButtonOnlyForAndroid = false, int _height = 120)
     {
         BlockerNoIndicator.SetActive(true);
 

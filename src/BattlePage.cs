@@ -1572,7 +1572,7 @@ public class BattlePage : App.Page
 
 			foreach (var zombie in currentZombies)
 			{
-				if (zombie.CurrentState != eTryState.Ready)
+				if (zombie.CurrentState != ePawnState.Spawn)
 					continue;
 
 				if (zombie.IsInBoundSize(mousePos))
@@ -1631,7 +1631,7 @@ public class BattlePage : App.Page
 					for (int i = 0; i < currentZombies.Count; ++i)
 					{
 						var z = currentZombies[i];
-						if (z.CurrentState != eTryState.Ready)
+						if (z.CurrentState != ePawnState.Spawn)
 							continue;
 
 						bind.Launcher.LaunchZombie(z, refreshRemainReadyZombieCount, false);
@@ -1671,7 +1671,7 @@ public class BattlePage : App.Page
 			TypeCountTextDic[zomID].Text = string.Format("x{0}", TypeReadyCountDic[zomID]);
 			for (int i = 0; i < currentZombies.Count; i++)
 			{
-				if (currentZombies[i].CurrentState != eTryState.Ready) continue;
+				if (currentZombies[i].CurrentState != ePawnState.Spawn) continue;
 
 				if (zomID == currentZombies[i].ZombieID)
 				{
@@ -1706,7 +1706,7 @@ public class BattlePage : App.Page
 			for (int i = 0; i < currentZombies.Count; ++i)
 			{
 				if (currentState != eStageState.Watch) continue;
-				if (currentZombies[i].CurrentState != eTryState.Ready) continue;
+				if (currentZombies[i].CurrentState != ePawnState.Spawn) continue;
 				var coords = currentZombies[i].SpawnCoord;
 				// Row 0 is the front row and cannot advance further.
 				if (coords[1] == 0) continue; // 맨 앞줄에 있는 경우. 이 밑에서 걸림
@@ -1734,7 +1734,7 @@ public class BattlePage : App.Page
 			for (int i = 0; i < currentZombies.Count; ++i)
 			{
 				if (currentState != eStageState.Watch) continue;
-				if (currentZombies[i].CurrentState != eTryState.Ready) continue;
+				if (currentZombies[i].CurrentState != ePawnState.Spawn) continue;
 
 				var coords = currentZombies[i].SpawnCoord;
 				var x = coords[0];

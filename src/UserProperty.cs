@@ -1203,7 +1203,7 @@ public class UserProperty
                 fileName = string.Format("{0}.data", type);
                 string path = Path.Combine(baseFolder, fileName);
 
-                string encStr = File.ReadAllText(path);
+                string encStr = File.Exists(path) ? File.ReadAllText(path) : null;
 
                 if (string.IsNullOrEmpty(encStr))
                 {

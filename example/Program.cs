@@ -1,0 +1,55 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The host's part of Unity: it starts scene "App", runs the player loop at a fixed frame time and
+// plays the input lines read from standard input until they end.
+//   click NAME | tap X Y | drag X1 Y1 X2 Y2 | hold X Y SECONDS | key KEYCODE | wait SECONDS
+//   pause | resume | show          (X, Y are world coordinates; '#' starts a comment)
+public static class Program
+{
+    public static int Main()
+    {
+        StandIn.Boot("App");
+        StandIn.Wait(1f);
+        string line;
+        while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            var words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            Func<int, float> num = i => float.Parse(words[i], CultureInfo.InvariantCulture);
+            switch (words[0])
+            {
+                case "click":
+                    if (!StandIn.Click(string.Join(" ", words.Skip(1)))) Console.WriteLine("no active object: " + words[1]);
+                    break;
+                case "tap": StandIn.Tap(new Vector3(num(1), num(2), 0f)); break;
+                case "drag": StandIn.Drag(new Vector3(num(1), num(2), 0f), new Vector3(num(3), num(4), 0f), 10); break;
+                case "hold": StandIn.Hold(new Vector3(num(1), num(2), 0f), num(3)); break;
+                case "key": StandIn.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); break;
+                case "wait": StandIn.Wait(num(1)); break;
+                case "pause": StandIn.ApplicationPause(true); break;
+                case "resume": StandIn.ApplicationPause(false); break;
+                case "show": show(); break;
+                default: Console.WriteLine("unknown command: " + words[0]); break;
+            }
+            StandIn.Step();
+        }
+        if (!StandIn.QuitRequested) StandIn.ApplicationQuit();
+        return 0;
+    }
+
+    // The stand-in for the screen: the current page and the text of every active Text.
+    static void show()
+    {
+        var page = App.Instance.CurrentPage;
+        Console.WriteLine("== page: " + (page == null ? "(none)" : page.GetType().Name));
+        foreach (var go in StandIn.ActiveObjects())
+        {
+            var text = go.GetComponent<Text>();
+            if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " / "));
+        }
+    }
+}

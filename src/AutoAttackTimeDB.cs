@@ -1,0 +1,6 @@
+// AutoAttackTime table row
+public class AutoAttackTimeDB
+{
+    public float ReduceRatio;
+    public int GemCost;
+}

@@ -1,0 +1,9 @@
+// BattleFactor table row (percentages)
+public class BattleFactorDB
+{
+    public float AddAttackPowerRatio;
+    public float CriticalChance;
+    public float CriticalRatio;
+    public float AddMoney;
+    public long Cost;
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Boss behind a wire fence: the fence stops zombies in the first phase, until half its HP is gone.
+/// </summary>
+public class BossDrChicken : Monster
+{
+    GameObject wireFence;
+
+    protected override eMonsterSpawnType SpawnType { get { return eMonsterSpawnType.BossDrChicken; } }
+
+    public void CreateWireFenceFromFirstPhase()
+    {
+        Vector4 fence = CommonResources.PlayFence;
+        Vector2 pos = transform.position + Vector3.down * 1.5f;
+        wireFence = CommonResources.CreateWall(transform.parent, "Wall", pos, new Vector2((fence.y - fence.x) * 0.4f, 0.2f));
+    }
+
+    protected override void onHPChanged()
+    {
+        if (wireFence != null && CurrentHP < MaxHP * 0.5f) Destroy(wireFence);
+    }
+}

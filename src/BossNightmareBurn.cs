@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Boss that summons monsters as it enters and turns into its burn-out form when it dies.
+/// </summary>
+public class BossNightmareBurn : Monster
+{
+    [SerializeField] int burnOutID = 3002;
+    [SerializeField] int summonID = 1001;
+    [SerializeField] int summonCount = 3;
+
+    BossNightmareBurnOut burnOut;
+
+    protected override eMonsterSpawnType SpawnType { get { return eMonsterSpawnType.BossNightmareBurn; } }
+
+    public void CreateNightmareBurnout()
+    {
+        burnOut = (BossNightmareBurnOut)summon(burnOutID, eMonsterSpawnType.BossNightmareBurnOut);
+    }
+
+    public void CreateSummonMonsters()
+    {
+        for (int i = 0; i < summonCount; i++) summon(summonID, eMonsterSpawnType.Normal);
+    }
+
+    protected override void onHPChanged()
+    {
+        if (CurrentHP > 0f) return;
+        burnOut.transform.position = transform.position;
+        burnOut.gameObject.SetActive(true);
+        burnOut.SetEnabledCollider(true);
+    }
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Boss with a hidden partner, the super star, that comes out when the TV is down to half its HP,
+/// and an electric tower beside it.
+/// </summary>
+public class BossRadiowaveTV : Monster
+{
+    [SerializeField] int superStarID = 3001;
+
+    Monster superStar;
+
+    protected override eMonsterSpawnType SpawnType { get { return eMonsterSpawnType.BossRadiowaveTV; } }
+
+    public void CreateRadiowaveSuperStar()
+    {
+        superStar = summon(superStarID, eMonsterSpawnType.BossRadiowaveSuperStar);
+    }
+
+    public void CreateElectricTower()
+    {
+        GameObject tower = Instantiate(App.Instance.FXElements.BossRadiowaveStaffElectricTower, transform.parent);
+        tower.transform.position = transform.position + Vector3.right * 1.8f;
+    }
+
+    protected override void onHPChanged()
+    {
+        if (superStar == null || CurrentHP >= MaxHP * 0.5f) return;
+        superStar.transform.position = transform.position + Vector3.down * 1.5f;
+        superStar.gameObject.SetActive(true);
+        superStar = null;
+    }
+}

@@ -1,0 +1,7 @@
+// CandyShop table row
+public class CandyShopDB
+{
+    public int GoodsCount;
+    public int GoodsBonusCount;
+    public long GoldBonusCount;
+}

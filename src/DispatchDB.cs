@@ -1,0 +1,7 @@
+// Dispatch table row
+public class DispatchDB
+{
+    public int MaxAllowZombieID;
+    public int Minutes;
+    public int AllowCount;
+}

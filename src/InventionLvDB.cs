@@ -1,0 +1,5 @@
+// one invention level
+public class InventionLvDB
+{
+    public float Factor;
+}

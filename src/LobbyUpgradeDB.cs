@@ -1,0 +1,6 @@
+// LobbyUpgrade table row
+public class LobbyUpgradeDB
+{
+    public int MaxCount;
+    public int GemCost;
+}

@@ -1,0 +1,7 @@
+// ProductAutoFactor table row
+public class ProductAutoDB
+{
+    public float AutoCompositeTime;
+    public float AutoProductTime;
+    public int GemCost;
+}

@@ -1,0 +1,8 @@
+// ProductFactor table row
+public class ProductTableDB
+{
+    public int MaxStackCount;
+    public int MSCGemCost;
+    public float ReduceProductTime;
+    public int RPTGemCost;
+}

@@ -1,0 +1,5 @@
+// Trait upgrade cost of one level
+public class TraitGemCostDB
+{
+    public int GemCost;
+}

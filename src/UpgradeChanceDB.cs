@@ -1,0 +1,6 @@
+// UpgradeChance table row
+public class UpgradeChanceDB
+{
+    public float UpgradeChance;
+    public int GemCost;
+}

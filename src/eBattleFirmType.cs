@@ -1,0 +1,12 @@
+public enum eBattleFirmType
+{
+    AttackPowerGold,
+    AttackPowerGem,
+    CriticalChanceGold,
+    CriticalChanceGem,
+    CriticalRatioGold,
+    CriticalRatioGem,
+    AddGoldGold,
+    AddGoldGem,
+    ReduceAutoAttackGem
+}

@@ -1,0 +1,9 @@
+public enum eCoolTime
+{
+    ADGoldBuff,
+    ADAttBuff,
+    ADSpeedBuff,
+    ADCandy,
+    Overload,
+    ShowdownClose
+}

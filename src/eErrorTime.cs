@@ -1,0 +1,6 @@
+public enum eErrorTime
+{
+    Unknown,
+    Passed,
+    Ignored
+}

@@ -1,0 +1,12 @@
+public enum eFile
+{
+    Lobby,
+    GroupInfo,
+    Research,
+    Time,
+    Property,
+    Send,
+    Score,
+    Option,
+    Version
+}

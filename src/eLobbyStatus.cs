@@ -1,0 +1,10 @@
+public enum eLobbyStatus
+{
+    DiscountComposite,
+    CompUpgradeChance,
+    AddAccountLvReward,
+    AddAccountLvExp,
+    NewbieProductTime,
+    ReduceShowdownCool,
+    AddDispatchReward
+}

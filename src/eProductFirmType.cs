@@ -1,0 +1,10 @@
+public enum eProductFirmType
+{
+    MaxZombieInven,
+    MaxNewbieStack,
+    NewbieReduceProductTime,
+    AutoCompositeTime,
+    AutoProductTime,
+    DeadlyMachineUpgrade,
+    UpgradeChance
+}

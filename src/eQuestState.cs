@@ -1,0 +1,5 @@
+public enum eQuestState
+{
+    None,
+    Clear
+}

@@ -1,0 +1,5 @@
+public enum eSFXType
+{
+    UI,
+    Battle
+}

@@ -1,0 +1,6 @@
+public enum eSaveModeCondition
+{
+    Normal = 1,
+    Smooth = 2,
+    PefectSmooth = 3
+}

@@ -1,0 +1,8 @@
+public enum eScene
+{
+    Initialize,
+    Title,
+    Lobby,
+    Battle,
+    Ending
+}

@@ -1,0 +1,6 @@
+public enum eScreenType
+{
+    Wide3_4,
+    Normal16_9,
+    Wide18_9
+}

@@ -1,0 +1,11 @@
+public enum eStageBonus
+{
+    GodofGold,
+    MoveSpeedUp,
+    AttackUp,
+    Gold,
+    Candy,
+    MonsterAllDead,
+    MonsterAllDamage,
+    MonsterStop
+}

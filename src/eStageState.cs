@@ -1,0 +1,8 @@
+public enum eStageState
+{
+    Init,
+    Ready,
+    Watch,
+    Finish,
+    Closing
+}

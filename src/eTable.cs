@@ -1,0 +1,23 @@
+public enum eTable
+{
+    Index,
+    Stage,
+    Showdown,
+    Zombie,
+    Monster,
+    BattleFactor,
+    BattleFactorGem,
+    AutoAttackTime,
+    ProductFactor,
+    ProductAutoFactor,
+    LobbyUpgrade,
+    DMUpgrade,
+    UpgradeChance,
+    Dispatch,
+    AccountLevel,
+    CandyShop,
+    Achievement,
+    Trait,
+    Invention,
+    Localize
+}

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The game keeps its state in statics (App.Instance, CommonResources, the stand-in's world):
+// tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game the way the host does (scene "App") in a fresh save folder, and runs it.
+/// </summary>
+public static class GameHost
+{
+    public static App App { get { return App.Instance; } }
+
+    public static string NewDataDir()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "zm-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    /// <summary>Boots scene "App" and waits for the title page; keeps the save folder when given.</summary>
+    public static App Boot(string dataDir = null)
+    {
+        StandIn.Reset();
+        StandIn.PersistentDataPath = dataDir ?? NewDataDir();
+        StandIn.Boot("App");
+        Assert.True(WaitFor(() => StandIn.Find("StartButton") != null, 20f), "title page never showed its start button");
+        return App.Instance;
+    }
+
+    /// <summary>Boots and presses Start; returns once the lobby has loaded.</summary>
+    public static LobbyPage ToLobby(string dataDir = null)
+    {
+        Boot(dataDir);
+        StandIn.Click("StartButton");
+        Assert.True(WaitFor(() => App.CurrentPage is LobbyPage && StandIn.Find("NewbieButton") != null, 20f), "lobby never loaded");
+        return (LobbyPage)App.CurrentPage;
+    }
+
+    /// <summary>Runs frames until the condition holds or the game time runs out.</summary>
+    public static bool WaitFor(Func<bool> condition, float seconds)
+    {
+        for (float t = 0f; t < seconds; t += StandIn.FrameTime)
+        {
+            if (condition()) return true;
+            StandIn.Step();
+        }
+        return condition();
+    }
+}
