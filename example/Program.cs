@@ -5,13 +5,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The host's part of Unity: it starts scene "App", runs the player loop at a fixed frame time and
-// plays the input lines read from standard input until they end.
+// plays the input lines read from standard input until they end. `show` lists the texts and the lobby zombies.
 //   click NAME | tap X Y | drag X1 Y1 X2 Y2 | hold X Y SECONDS | key KEYCODE | wait SECONDS
 //   pause | resume | show          (X, Y are world coordinates; '#' starts a comment)
 public static class Program
 {
     public static int Main()
     {
+        UnityEngine.Random.InitState(1); // the same run every time
         StandIn.Boot("App");
         StandIn.Wait(1f);
         string line;
@@ -51,5 +52,7 @@ public static class Program
             var text = go.GetComponent<Text>();
             if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " / "));
         }
+        if (App.Instance.CurrentScene == eScene.Lobby)
+            foreach (var z in UnityEngine.Object.FindObjectsOfType<Zombie>()) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  zombie {0} at {1:0.0} {2:0.0}{3}", z.ZombieID, z.transform.position.x, z.transform.position.y, z.LobbyData.IsLock ? " (locked)" : ""));
     }
 }

@@ -12,7 +12,7 @@ public class AnimTriggerWhenStateChanged : MonoBehaviour
   private IDisposable cancler;
   
 	void Start () {
-    if(null == targetText) { Destroy(this); }
+    if(null == targetText) { Destroy(this); return; }
     // UniRx polls the text every frame and also emits the first value, so the trigger fires once
     // at start.
     this.cancler = targetText.ObserveEveryValueChanged(x => x.text)

@@ -457,7 +457,7 @@ public partial class App : MonoBehaviour
         eProductFirmType productType = eProductFirmType.DeadlyMachineUpgrade;
         int productlv = UserProperty.ProductLevelDic[productType];
 
-        if (!allowLevelUp(productlv, GameData.ProductDic)) return false;
+        if (!allowLevelUp(productlv, GameData.DMUpgradeDic)) return false;
 
         UserProperty.ProductLevelDic[productType]++;
         return true;
@@ -917,6 +917,7 @@ public partial class App : MonoBehaviour
         if (UserProperty.Gold.Value < neededGold)
         {
             ShowSplash(Lang.Word(40000));
+            zoms[0].SetCurrentState(ePawnState.Lobby_Stroll);
             return;
         }
 
@@ -1410,11 +1411,10 @@ public partial class App : MonoBehaviour
         GameData = new GameData();
         bool result = GameData.ParseTables();
 
-        eLang lang = PhoneInfo.Language;
-        ChangeLanguage(lang);
-
         if (result)
         {
+            eLang lang = PhoneInfo.Language;
+            ChangeLanguage(lang);
             isCorrectTable = true;
         }
         else
@@ -1550,7 +1550,7 @@ public partial class App : MonoBehaviour
     private const double mill = 1e+06;
     private const double mill100 = 1e+08;
     private const double bill = 1e+09;
-    private const double bill100 = 1e+12;
+    private const double bill100 = 1e+11;
 
     public Localize Lang { get; private set; }
     private Broadcaster<eLang>.MIC onChangeLang = new Broadcaster<eLang>.MIC();
@@ -1641,7 +1641,7 @@ public partial class App : MonoBehaviour
 
         public string TimeMinToHH(int digit)
         {
-            int hours = TimeSpan.FromMinutes(digit).Hours;
+            int hours = (int)TimeSpan.FromMinutes(digit).TotalHours;
 
             if (hours != 0)
             {
@@ -1655,7 +1655,7 @@ public partial class App : MonoBehaviour
         {
             TimeSpan time = TimeSpan.FromSeconds(digit);
 
-            string hourText = time.Hours > 0 ? string.Format("{0:00}:", time.Hours) : string.Empty;
+            string hourText = time.TotalHours >= 1 ? string.Format("{0:00}:", (int)time.TotalHours) : string.Empty;
             string minuteText = string.Format("{0:00}:", time.Minutes);
             string secondText = string.Format("{0:00}", time.Seconds);
 
@@ -1665,7 +1665,7 @@ public partial class App : MonoBehaviour
         public string TimeMinToHHMM(int digit)
         {
             TimeSpan time = TimeSpan.FromMinutes(digit);
-            int hours = time.Hours;
+            int hours = (int)time.TotalHours;
             int minutes = time.Minutes;
 
             if (hours != 0 && minutes != 0)
@@ -1807,7 +1807,9 @@ public partial class App : MonoBehaviour
 
                 if (popupWindowQueue.Count > 0)
                 {
-                    ShowPopupWindow(popupWindowQueue.Dequeue());
+                    var waiting = popupWindowQueue.ToArray();
+                    popupWindowQueue.Clear();
+                    foreach (var info in waiting) ShowPopupWindow(info);
                 }
 
                 SetZombieEnableTouch();

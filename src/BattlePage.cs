@@ -788,13 +788,13 @@ public class BattlePage : App.Page
 							if (this.App.UserProperty.AllowADBanner)
 								this.App.ADs.Banner.Hide();
 
-							this.App.UserProperty.SaveAllData(false);
 							this.oneTimeObservers.Remove(closeFX);
 							closeFX.Dispose();
 
 							// Passing true keeps clearBattlePage from loading the lobby, because
 							// the ending page is opened here after the unload.
 							this.clearBattlePage(true);
+							this.App.UserProperty.SaveAllData(false);
 							this.mainAsset.GetUnloadObservable().DoOnCompleted(() =>
 							{
 								this.App.RequestWaitBackkey++;

@@ -80,6 +80,8 @@ public static class CommonResources
 
         Scene_Battle scene = SceneManager.GetSceneByName("Scene_Battle").GetRootGameObjects()[0].GetComponent<Scene_Battle>();
         stageMover = scene.StageMove;
+        // The scene keeps the showdown exit popup hidden until it is opened (BattlePage hides the others).
+        scene.ShowdownExitGameUI.gameObject.SetActive(false);
 
         Camera cam = App.Instance.MainCamera;
         Vector3 c = cam.transform.position;

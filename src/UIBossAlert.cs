@@ -13,6 +13,13 @@ public class UIBossAlert : MonoBehaviour
     private Broadcaster.MIC onZoomOutMIC = new Broadcaster.MIC();
     public Broadcaster OnZoomOut { get { return onZoomOutMIC.Broadcaster; } }
 
+    // 문구와 이름은 경고 동안만 보인다
+    void Awake()
+    {
+        alertText.SetActive(false);
+        bossName.gameObject.SetActive(false);
+    }
+
     public void SetBossId(int bossID)
     {
         bossName.text = App.Instance.Lang.Word(bossID);
@@ -21,9 +28,11 @@ public class UIBossAlert : MonoBehaviour
     public IEnumerator PlayAlertText()
     {
         alertText.SetActive(true);
+        bossName.gameObject.SetActive(true);
         yield return new WaitForSeconds(zoomOutTime);
         onZoomOutMIC.Say();
         yield return new WaitForSeconds(showTime - zoomOutTime);
         alertText.SetActive(false);
+        bossName.gameObject.SetActive(false);
     }
 }

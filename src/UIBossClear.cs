@@ -7,6 +7,11 @@ public class UIBossClear : MonoBehaviour
     [SerializeField] private GameObject clearText;
     [SerializeField] private float showTime = 2f;
 
+    void Awake()
+    {
+        clearText.SetActive(false);
+    }
+
     public IEnumerator PlayBossClearText()
     {
         clearText.SetActive(true);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,9 @@ public static class GameHost
     /// <summary>Boots scene "App" and waits for the title page; keeps the save folder when given.</summary>
     public static App Boot(string dataDir = null)
     {
+        // A fresh start of the game: the last run's pages no longer listen to CommonResources.
+        foreach (var f in typeof(CommonResources).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            if (f.Name.EndsWith("MIC")) f.SetValue(null, Activator.CreateInstance(f.FieldType));
         StandIn.Reset();
         StandIn.PersistentDataPath = dataDir ?? NewDataDir();
         StandIn.Boot("App");

@@ -18,7 +18,7 @@ namespace UnityEngine
         public static RuntimePlatform platform => StandIn.Platform;
         public static bool isEditor => StandIn.IsEditor;
         public static bool isPlaying => true;
-        public static string version => "1.0.0";
+        public static string version => "1.0.39"; // the save migrations (UserProperty.DataModifyByUpdate) end at revision 38
         public static SystemLanguage systemLanguage => StandIn.SystemLanguage;
         public static NetworkReachability internetReachability =>
             StandIn.InternetReachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;

@@ -15,7 +15,8 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5;
         public float farClipPlane { get; set; } = 1000;
         public float aspect => (float)Screen.width / Screen.height;
-        internal override void OnAttach() { if (transform.localPosition == Vector3.zero) transform.localPosition = new Vector3(0, 0, -10); }
+        // the game's view spans world y 0..10 (newbies roll up to y 4..8, a boss enters at y 9, the lobby scrolls down to y 1.75)
+        internal override void OnAttach() { if (transform.localPosition == Vector3.zero) transform.localPosition = new Vector3(0, 5, -10); }
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {

@@ -197,6 +197,9 @@ namespace UnityEngine
                 if (t.IsAbstract) t = typeof(Object).Assembly.GetTypes().Where(x => t.IsAssignableFrom(x) && !x.IsAbstract).OrderBy(x => x.Name).FirstOrDefault();
                 if (t == null || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
                 if (typeof(Component).IsAssignableFrom(t) && (chain.Count > 4 || chain.Contains(t))) return null;
+                // A script's collider (UIVerticalScroller.SelfCollider) is on its own object, where OnMouse* reach it;
+                // a trigger, as a stray blank must not stop bodies.
+                if (typeof(Collider2D).IsAssignableFrom(t)) { var own = (Collider2D)owner.AddComponent(t); own.isTrigger = true; return own; }
                 // Each blank object sits in its own holder, so code that hides `x.transform.parent`
                 // (a widget's container in the real scenes) does not hide the owner.
                 var h = new GameObject(name + " holder");
@@ -205,7 +208,7 @@ namespace UnityEngine
                 g.transform.SetParent(h.transform, false);
                 if (t == typeof(GameObject)) return g;
                 var c = g.AddComponent(t);
-                if (c is Collider2D blank) blank.isTrigger = true; // a stray blank must not stop bodies
+                if (c is UI.Button) g.AddComponent<UI.Image>(); // a Unity button comes with its Image
                 chain.Add(t);
                 Fill(c, chain, null);
                 chain.RemoveAt(chain.Count - 1);

@@ -99,7 +99,7 @@ namespace UnityEngine
             var b = g.GetComponent<UI.Button>();
             if (b != null)
             {
-                if (!b.interactable) return false;
+                if (!b.interactable || !b.isActiveAndEnabled) return false; // a disabled Button takes no click
                 try { b.onClick.Invoke(); }
                 catch (Exception e) { Debug.LogException(e); }
                 return true;
