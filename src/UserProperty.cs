@@ -1151,6 +1151,8 @@ public class UserProperty
 
                 try
                 {
+                    // Reset first: LoadZombieData appends to what a failed load left in ZombieList.
+                    InitializeUserProperty();
                     LoadZombieData(loadData[eFile.Lobby]);
                     LoadZombieFirmData(loadData[eFile.GroupInfo]);
                     LoadResearchData(loadData[eFile.Research]);
@@ -2258,6 +2260,8 @@ public class UserProperty
     /// </summary>
     private void SetUserToNewPlayer()
     {
+        // Reset first: a failed load may have left its zombies in ZombieList.
+        InitializeUserProperty();
         int fileErrorCode = 0;
         LoadAllUserDataLocal(true, out fileErrorCode);
         Tutorial = -1;

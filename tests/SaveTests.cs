@@ -161,4 +161,54 @@ public class SaveTests
         Assert.True(GameHost.WaitFor(() => popup.gameObject.activeSelf && popup.Title.text == app.Lang.Word(90091011), 2f));
         Assert.Equal(gold, up.Gold.Value);
     }
+
+    // GroupInfo passes its hash but lacks zombie 150's level (as after a table update): its loader
+    // throws after Lobby has loaded the zombies (code 41).
+    static void breakGroupInfoLoader()
+    {
+        string oldHash = null, newHash = null;
+        rewrite(eFile.GroupInfo, "GROUPINFO", json =>
+        {
+            string changed = json.Replace("\"150\":", "\"999\":");
+            oldHash = Encrypt.EncodeEncryptPKCS7Padding(json, "k", "k")[ENCODEKEY.Hash];
+            newHash = Encrypt.EncodeEncryptPKCS7Padding(changed, "k", "k")[ENCODEKEY.Hash];
+            return changed;
+        });
+        rewrite(eFile.Version, "VERSION", json => json.Replace(oldHash, newHash));
+    }
+
+    [Fact]
+    public void BackupLoadedAfterALoaderFailureHoldsEachZombieOnce()
+    {
+        string dir = GameHost.NewDataDir();
+        GameHost.ToLobby(dir);
+        var up = app.UserProperty;
+        StandIn.Click("NewbieButton");
+        StandIn.Wait(1);
+        up.SaveAllData();
+        string first = progress(up);
+        up.LastBackupedTime = up.LastBackupedTime.AddMinutes(-5);
+        up.SaveAllData();
+        breakGroupInfoLoader();
+
+        bootToPopup(dir);
+        Assert.EndsWith("ECode : 100", popup.Title.text);
+        Assert.Equal(first, progress(app.UserProperty));
+    }
+
+    [Fact]
+    public void NewGameAfterALoaderFailureStartsWithNoZombies()
+    {
+        string dir = GameHost.NewDataDir();
+        GameHost.ToLobby(dir);
+        StandIn.Click("NewbieButton");
+        StandIn.Wait(1);
+        app.UserProperty.SaveAllData();
+        breakGroupInfoLoader();
+
+        bootToPopup(dir);
+        Assert.EndsWith("ECode : 403", popup.Title.text);
+        Assert.True(StandIn.Click("RButton"));
+        Assert.Empty(app.UserProperty.ZombieList);
+    }
 }
