@@ -21,17 +21,30 @@ public class UIShowdownWindow : MonoBehaviour
 
     void Awake()
     {
-        showdownIDs = new List<int>(App.Instance.UserProperty.ShowdownClearDateDic.Keys);
-        showdownIDs.Sort();
-
         ShowdownPrevBttn.onClick.AddListener(() => index = Mathf.Max(index - 1, 0));
         ShowdownNextBttn.onClick.AddListener(() => index = Mathf.Min(index + 1, showdownIDs.Count - 1));
+    }
+
+    // A showdown is offered once the boss of its x6 wave has been beaten in the stages: showdown 1
+    // (boss 2001) opens with the first kill on stage 50, and boss 2010 is first met on stage 900,
+    // whose first kill opens the ending.
+    void OnEnable()
+    {
+        App app = App.Instance;
+        showdownIDs = new List<int>();
+        foreach (int id in app.UserProperty.ShowdownClearDateDic.Keys)
+        {
+            if (app.UserProperty.MonsterKillCountDic[app.GameData.ShowdownDic[id + 5].MonsterList[0]] > 0) showdownIDs.Add(id);
+        }
+        showdownIDs.Sort();
+        index = 0;
     }
 
     void Update()
     {
         App app = App.Instance;
         UserProperty up = app.UserProperty;
+        if (showdownIDs.Count == 0) return;
         TimeSpan remain = up.ShowdownClearDateDic[ShowdownID] + app.GameData.ShowdownCoolTime - app.CurrentTime;
         bool ready = remain <= TimeSpan.Zero;
 

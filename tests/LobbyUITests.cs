@@ -111,26 +111,6 @@ public class LobbyUITests
     }
 
     [Fact]
-    public void ShowdownOnlyWhileOpen()
-    {
-        lobby();
-        StandIn.Step();
-        Assert.Null(StandIn.Find("ShowdownBttn"));
-
-        up.CoolTimeDic[eCoolTime.ShowdownClose] = app.CurrentTime.AddHours(1);
-        up.ShowdownClearDateDic[1] = app.CurrentTime;
-        StandIn.Step();
-        Assert.True(StandIn.Click("ShowdownBttn"));
-        StandIn.Step();
-        Assert.False(StandIn.Click("ShowdownStartBttn"));
-        StandIn.Click("ShowdownNextBttn");
-        StandIn.Step();
-        Assert.True(StandIn.Click("ShowdownStartBttn"));
-        Assert.True(GameHost.WaitFor(() => app.CurrentPage is ShowdownPage, 10f));
-        Assert.Equal(11, app.GameData.RequestStartShowdownStage);
-    }
-
-    [Fact]
     public void BackKeyClosesTopWindowThenShowsExitWindow()
     {
         var bind = lobby();

@@ -35,8 +35,11 @@ public class ShowdownEndingTests
         return monsters.ConvertAll(m => m.MonsterID);
     }
 
+    // Opens the showdown with bosses 2001 and 2002 beaten: showdowns 1 and 11 are offered.
     static void OpenShowdown()
     {
+        GameHost.App.UserProperty.MonsterKillCountDic[2001] = 1;
+        GameHost.App.UserProperty.MonsterKillCountDic[2002] = 1;
         GameHost.App.UserProperty.CoolTimeDic[eCoolTime.ShowdownClose] = GameHost.App.CurrentTime.AddHours(1);
         StandIn.Step();
         Assert.True(StandIn.Click("ShowdownBttn"));
@@ -112,8 +115,9 @@ public class ShowdownEndingTests
         Assert.Null(StandIn.Find("ShowdownBttn"));
         Assert.False(StandIn.Click("ShowdownStartBttn"));
 
-        // Open again: the next showdown (11) is not cooling down.
+        // Open again: the next showdown (11) is not cooling down; 21, whose boss 2003 is not beaten, is not offered.
         app.UserProperty.CoolTimeDic[eCoolTime.ShowdownClose] = app.CurrentTime.AddHours(1);
+        Assert.True(StandIn.Click("ShowdownNextBttn"));
         StandIn.Step();
         Assert.True(StandIn.Click("ShowdownStartBttn"));
         Follow<ShowdownPage>();
