@@ -3,5 +3,4 @@ public class ZombieLevelDB
 {
     public float AttackPower;
     public int AttackCount;
-    public long LevelUpCost;    // gold from this level to the next
 }

@@ -17,8 +17,7 @@ public class ZombieStatusDB
     public Dictionary<int, ZombieLevelDB> LevelProperty = new Dictionary<int, ZombieLevelDB>();
     public Dictionary<int, int> LibraryLvRewardDic = new Dictionary<int, int>();    // library candy per 100 levels
 
-    // Levels 0..maxLevel: attack grows linearly, one more attack every 250 levels,
-    // level-up gold grows with the level.
+    // Levels 0..maxLevel: attack grows linearly, one more attack every 250 levels.
     public void MakeZombieLevelDB(int maxLevel, float baseAttackPower, float attackPowerPerLv, long moneySeedCost)
     {
         for (int lv = 0; lv <= maxLevel; lv++)
@@ -26,8 +25,7 @@ public class ZombieStatusDB
             LevelProperty[lv] = new ZombieLevelDB()
             {
                 AttackPower = baseAttackPower + attackPowerPerLv * Mathf.Max(0, lv - 1),
-                AttackCount = 3 + lv / 250,
-                LevelUpCost = moneySeedCost * (10 + lv) / 10
+                AttackCount = 3 + lv / 250
             };
             if (lv > 0 && lv % 100 == 0)
             {
