@@ -40,14 +40,21 @@ public class SaveTests
         File.WriteAllText(path, Encrypt.EncodeEncryptPKCS7Padding(change(json), k + 1, k + 2)[ENCODEKEY.Content]);
     }
 
-    [Fact]
-    public void SavedProgressComesBackOnTheNextStart()
+    // a new player in the lobby with one newbie produced; returns the save folder
+    static string lobbyWithANewbie()
     {
         string dir = GameHost.NewDataDir();
         GameHost.ToLobby(dir);
-        var up = app.UserProperty;
         StandIn.Click("NewbieButton");
         StandIn.Wait(1);
+        return dir;
+    }
+
+    [Fact]
+    public void SavedProgressComesBackOnTheNextStart()
+    {
+        string dir = lobbyWithANewbie();
+        var up = app.UserProperty;
         up.AddZombie(102);
         up.ZombieLevelDic[101] = 5;
         up.ProductLevelDic[eProductFirmType.UpgradeChance] = 1;
@@ -180,11 +187,8 @@ public class SaveTests
     [Fact]
     public void BackupLoadedAfterALoaderFailureHoldsEachZombieOnce()
     {
-        string dir = GameHost.NewDataDir();
-        GameHost.ToLobby(dir);
+        string dir = lobbyWithANewbie();
         var up = app.UserProperty;
-        StandIn.Click("NewbieButton");
-        StandIn.Wait(1);
         up.SaveAllData();
         string first = progress(up);
         up.LastBackupedTime = up.LastBackupedTime.AddMinutes(-5);
@@ -199,10 +203,7 @@ public class SaveTests
     [Fact]
     public void NewGameAfterALoaderFailureStartsWithNoZombies()
     {
-        string dir = GameHost.NewDataDir();
-        GameHost.ToLobby(dir);
-        StandIn.Click("NewbieButton");
-        StandIn.Wait(1);
+        string dir = lobbyWithANewbie();
         app.UserProperty.SaveAllData();
         breakGroupInfoLoader();
 
