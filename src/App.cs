@@ -836,7 +836,7 @@ public partial class App : MonoBehaviour
 
     public void CompositeZombieInRange(Zombie target)
     {
-        if (target.LobbyData.IsLock)
+        if (target.LobbyData.IsLock || target.ZombieID >= GameData.MaxZombieID) // 최고 등급은 다음 등급이 없다
         {
             target.SetCurrentState(ePawnState.Lobby_Stroll);
             return;
@@ -878,6 +878,7 @@ public partial class App : MonoBehaviour
 
             if (comp1.LobbyData.IsLock) continue;
             if (comp1.LobbyData.IsDispatched) continue;
+            if (comp1.ZombieID >= GameData.MaxZombieID) continue; // 최고 등급은 합성하지 않는다
 
             for (int j = i + 1; j < currentZombies.Count; j++)
             {

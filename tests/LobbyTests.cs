@@ -166,6 +166,21 @@ public class LobbyTests
     }
 
     [Fact]
+    public void TopGradeTwinsDoNotMerge()
+    {
+        var app = lobby(zombies(150, 150, 101, 101));
+        app.UserProperty.Gold.Value = 10000000;
+        var zs = inRow();
+        drag(zs[0], zs[1]);
+        Assert.All(zs, z => Assert.Equal(ePawnState.Lobby_Stroll, z.CurrentState));
+        app.UserProperty.AutoCompositeTimer = app.GameData.AutoCompositeTime - 0.5f;
+        StandIn.Wait(1f);
+        Assert.Equal(new[] { 102, 150, 150 }, savedIDs);
+        app.AutoCompositeZombie(out int state);
+        Assert.Equal(1, state);
+    }
+
+    [Fact]
     public void LongPressTogglesTheLock()
     {
         var app = lobby(zombies(101));
