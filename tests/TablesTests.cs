@@ -153,4 +153,19 @@ public class TablesTests
         }
         finally { StandIn.SystemLanguage = SystemLanguage.English; }
     }
+
+    [Fact]
+    public void ChangingTheLanguageRenamesTheLibrarysZombies()
+    {
+        GameHost.ToLobby();
+        var bind = UnityEngine.Object.FindObjectOfType<Scene_Lobby>();
+        StandIn.Click("RewardsButton");
+        Assert.True(GameHost.WaitFor(() => bind.LibraryZombieUI.Initialized, 10f));
+        var name = bind.LibraryZombieUI.ItemParent.GetChild(0).GetComponent<UILibraryZombieLine>().ZomItem[0].NameText;
+        Assert.Equal("Zombie 1", name.text);
+        GameHost.App.ChangeLanguage(eLang.KR);
+        Assert.Equal("좀비 1", name.text);
+        GameHost.App.ChangeLanguage(eLang.JP);
+        Assert.Equal("ゾンビ 1", name.text);
+    }
 }
