@@ -54,10 +54,10 @@ public class BattleExtrasTests
         return page.currentZombies.Count(z => z.CurrentState == ePawnState.Spawn);
     }
 
-    [Fact] // J39
-    public void BossStageAfterFiftyAlertsClearsAndRecords()
+    [Fact] // J39, and the showdown window it opens
+    public void BossStageAfterFiftyAlertsClearsRecordsAndOpensShowdown()
     {
-        var page = toBattle(50);
+        var page = toBattle(50, 1, () => Assert.Null(StandIn.Find("ShowdownBttn")));
         killAll();
         Assert.True(GameHost.WaitFor(() => StandIn.Find("alertText") != null, 10f), "no boss alert");
         Assert.Equal("??", text("StageCount"));
@@ -72,9 +72,17 @@ public class BattleExtrasTests
         Assert.True(GameHost.WaitFor(() => StandIn.Find("clearText") != null, 2f), "no boss clear text");
         Assert.Equal(1, up.MonsterKillCountDic[2001]);
         Assert.Equal(51, up.MaxClearedStage);
-        Assert.True(GameHost.WaitFor(() => state == eStageState.Watch, 20f));
+        Assert.True(GameHost.WaitFor(() => state == eStageState.Watch && page.StageCount == 51, 20f));
         Assert.Equal("51", text("StageCount"));
         Assert.InRange((up.CoolTimeDic[eCoolTime.ShowdownClose] - app.CurrentTime).TotalMinutes, 59, 60);
+
+        Assert.True(StandIn.Click("ExitGameBttn"));
+        StandIn.Wait(1f);
+        Assert.True(StandIn.Click("Yes"));
+        Assert.True(GameHost.WaitFor(() => app.CurrentPage is LobbyPage && StandIn.Find("NewbieButton") != null, 20f));
+        StandIn.Step();
+        Assert.True(StandIn.Click("ShowdownBttn"));
+        Assert.NotNull(StandIn.Find("ShowdownWindow"));
     }
 
     // rule: the boss comes after a milestone stage at or past the record, or while that boss was never killed
@@ -92,7 +100,7 @@ public class BattleExtrasTests
         Assert.Equal(boss, CommonResources.CurrentMonsters.Any(m => m.MonsterID == 2002));
     }
 
-    [Theory] // J38 and rule: each box does what BattlePage says, once
+    [Theory] // J38 and rule: each box does what BattlePage says
     [InlineData(eStageBonus.GodofGold)]
     [InlineData(eStageBonus.Gold)]
     [InlineData(eStageBonus.Candy)]
@@ -101,7 +109,7 @@ public class BattleExtrasTests
     [InlineData(eStageBonus.MonsterAllDead)]
     [InlineData(eStageBonus.MonsterAllDamage)]
     [InlineData(eStageBonus.MonsterStop)]
-    public void BonusBoxEffectAppliesOnce(eStageBonus type)
+    public void BonusBoxAppliesItsEffect(eStageBonus type)
     {
         toBattle(3, 1, () => onlyBox(type));
         var mons = CommonResources.CurrentMonsters.ToList();

@@ -22,15 +22,22 @@ public static class GameHost
         return dir;
     }
 
-    /// <summary>Boots scene "App" and waits for the title page; keeps the save folder when given.</summary>
-    public static App Boot(string dataDir = null)
+    /// <summary>Starts scene "App" as the host does, in the save folder given or a new one.</summary>
+    public static void Start(string dataDir = null)
     {
         // A fresh start of the game: the last run's pages no longer listen to CommonResources.
         foreach (var f in typeof(CommonResources).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
             if (f.Name.EndsWith("MIC")) f.SetValue(null, Activator.CreateInstance(f.FieldType));
         StandIn.Reset();
         StandIn.PersistentDataPath = dataDir ?? NewDataDir();
+        UnityEngine.Random.InitState(1); // the same run every time, as the host does
         StandIn.Boot("App");
+    }
+
+    /// <summary>Starts the game and waits for the title page.</summary>
+    public static App Boot(string dataDir = null)
+    {
+        Start(dataDir);
         Assert.True(WaitFor(() => StandIn.Find("StartButton") != null, 20f), "title page never showed its start button");
         return App.Instance;
     }

@@ -43,6 +43,44 @@ public class LobbyTests
         Assert.Equal(eErrorTime.Passed, app.TimeErrorCode);
     }
 
+    [Fact] // J3
+    public void ConsentGateAsksAKoreanDeviceAndAnEUCountryButNotTheUS()
+    {
+        var language = StandIn.SystemLanguage;
+        try
+        {
+            // a Korean device in Germany: the KR agreement, its push-consent splash, the EU agreement, the title
+            StandIn.SystemLanguage = SystemLanguage.Korean;
+            GameHost.Start();
+            UnityEngine.Object.FindObjectOfType<GetCountryISO>().CountryISOCode = "DE";
+            var splash = GameHost.App.UISplash;
+            Assert.True(GameHost.WaitFor(() => StandIn.Find("AgreementKR(Clone)") != null, 5f));
+            StandIn.Wait(1);
+            Assert.False(splash.IsActive); // the splash waits for the agreement
+            Assert.True(StandIn.Click("AgreeButton"));
+            Assert.True(GameHost.WaitFor(() => splash.IsActive, 1f));
+            Assert.EndsWith("푸시 알림 수신 동의 처리되었습니다.", splash.Message.text);
+            Assert.True(GameHost.WaitFor(() => StandIn.Find("AgreementEU(Clone)") != null, 5f));
+            Assert.False(splash.IsActive);
+            StandIn.Wait(2);
+            Assert.Null(GameHost.App.CurrentPage); // no title while an agreement is open
+            Assert.True(StandIn.Click("AgreeButton"));
+            Assert.True(GameHost.WaitFor(() => StandIn.Find("StartButton") != null, 20f));
+            Assert.True(PhoneInfo.IsKRAgreementAccepted && PhoneInfo.IsEUAgreementAccepted);
+
+            // an English device in the US: the title with no agreement given
+            StandIn.SystemLanguage = SystemLanguage.English;
+            GameHost.Start();
+            UnityEngine.Object.FindObjectOfType<GetCountryISO>().CountryISOCode = "US";
+            Assert.True(GameHost.WaitFor(() => StandIn.Find("StartButton") != null, 20f));
+            Assert.False(PhoneInfo.IsKRAgreementAccepted || PhoneInfo.IsEUAgreementAccepted);
+        }
+        finally
+        {
+            StandIn.SystemLanguage = language;
+        }
+    }
+
     [Fact]
     public void LobbyShowsSavedZombiesStrolling()
     {

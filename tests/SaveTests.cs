@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Encryption;
+using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -26,16 +27,14 @@ public class SaveTests
     // boots on the save folder and runs until the load shows a popup
     static void bootToPopup(string dir)
     {
-        StandIn.Reset();
-        StandIn.PersistentDataPath = dir;
-        StandIn.Boot("App");
+        GameHost.Start(dir);
         Assert.True(GameHost.WaitFor(() => popup.gameObject.activeSelf, 10f), "the load showed no popup");
     }
 
     // rewrites a save file with the game's own key pair
-    static void rewrite(eFile file, string key, Func<string, string> change)
+    static void rewrite(eFile file, Func<string, string> change)
     {
-        string path = PhoneInfo.GetSavePath(file), k = key + "_KEY_";
+        string path = PhoneInfo.GetSavePath(file), k = file.ToString().ToUpper() + "_KEY_";
         string json = Encrypt.DecryptAESPKCS7Padding(File.ReadAllText(path), k + 1, k + 2, false);
         File.WriteAllText(path, Encrypt.EncodeEncryptPKCS7Padding(change(json), k + 1, k + 2)[ENCODEKEY.Content]);
     }
@@ -79,7 +78,7 @@ public class SaveTests
         up.LastBackupedTime = up.LastBackupedTime.AddMinutes(-5); // five minutes on: the next save backs this one up
         up.Gold.Value += 1000;
         up.SaveAllData();
-        rewrite(eFile.Property, "PROPERTY", json => json.Replace("\"Gold\":", "\"Gold\":9"));
+        rewrite(eFile.Property, json => json.Replace("\"Gold\":", "\"Gold\":9"));
 
         bootToPopup(dir);
         Assert.EndsWith("ECode : 100", popup.Title.text);
@@ -97,7 +96,7 @@ public class SaveTests
         up.ProductLevelDic[eProductFirmType.UpgradeChance] = 1;
         up.SaveAllData();
         long gem = up.Gem.Value;
-        rewrite(eFile.Version, "VERSION", json => json.Replace("_v39", "_v38").Replace("1.0.39", "1.0.38"));
+        rewrite(eFile.Version, json => json.Replace("_v39", "_v38").Replace("1.0.39", "1.0.38"));
 
         bootToPopup(dir); // the update notice
         Assert.Equal(gem + app.GameData.UpgradeChanceDic[1].GemCost, app.UserProperty.Gem.Value);
@@ -169,20 +168,42 @@ public class SaveTests
         Assert.Equal(gold, up.Gold.Value);
     }
 
-    // GroupInfo passes its hash but lacks zombie 150's level (as after a table update): its loader
-    // throws after Lobby has loaded the zombies (code 41).
-    static void breakGroupInfoLoader()
+    // rewrites a save file and its hash in the Version file: the change passes the hash check
+    static void rewriteHashed(eFile file, Func<string, string> change)
     {
         string oldHash = null, newHash = null;
-        rewrite(eFile.GroupInfo, "GROUPINFO", json =>
+        rewrite(file, json =>
         {
-            string changed = json.Replace("\"150\":", "\"999\":");
+            string changed = change(json);
             oldHash = Encrypt.EncodeEncryptPKCS7Padding(json, "k", "k")[ENCODEKEY.Hash];
             newHash = Encrypt.EncodeEncryptPKCS7Padding(changed, "k", "k")[ENCODEKEY.Hash];
             return changed;
         });
-        rewrite(eFile.Version, "VERSION", json => json.Replace(oldHash, newHash));
+        rewrite(eFile.Version, json => json.Replace(oldHash, newHash));
     }
+
+    [Fact] // the clock check at the title
+    public void SaveAheadOfTheClockHoldsTheTitleUntilTheNoticeIsClosed()
+    {
+        string dir = GameHost.NewDataDir();
+        GameHost.Boot(dir);
+        app.UserProperty.SaveAllData();
+        string saved = Json.Serialize(app.UserProperty.LastSavedTime), ahead = Json.Serialize(app.CurrentTime.AddDays(1));
+        rewriteHashed(eFile.Time, json => json.Replace(saved, ahead));
+
+        bootToPopup(dir);
+        Assert.Equal(app.Lang.Word(90000002), popup.Content.text);
+        StandIn.Wait(6);
+        Assert.Null(StandIn.Find("StartButton"));
+        Assert.Equal(eErrorTime.Unknown, app.TimeErrorCode);
+        StandIn.Click("RButton"); // Close
+        Assert.Equal(eErrorTime.Ignored, app.TimeErrorCode);
+        Assert.True(GameHost.WaitFor(() => StandIn.Find("StartButton") != null, 10f));
+    }
+
+    // GroupInfo passes its hash but lacks zombie 150's level (as after a table update): its loader
+    // throws after Lobby has loaded the zombies (code 41).
+    static void breakGroupInfoLoader() => rewriteHashed(eFile.GroupInfo, json => json.Replace("\"150\":", "\"999\":"));
 
     [Fact]
     public void BackupLoadedAfterALoaderFailureHoldsEachZombieOnce()

@@ -47,29 +47,6 @@ public class ShowdownEndingTests
     }
 
     [Fact]
-    public void FirstKillOfBoss2001OnStage50OpensShowdownWindow()
-    {
-        GameHost.ToLobby();
-        var up = GameHost.App.UserProperty;
-        StandIn.Step();
-        Assert.Null(StandIn.Find("ShowdownBttn"));
-
-        var page = Battle(50);
-        KillWave();
-        Assert.Equal(2001, KillWave()[0]);
-        Assert.True(GameHost.WaitFor(() => state == eStageState.Watch && page.StageCount == 51, 20f));
-        Assert.InRange(up.CoolTimeDic[eCoolTime.ShowdownClose], GameHost.App.CurrentTime.AddMinutes(59), GameHost.App.CurrentTime.AddHours(1));
-
-        Assert.True(StandIn.Click("ExitGameBttn"));
-        StandIn.Wait(1f);
-        Assert.True(StandIn.Click("Yes"));
-        Assert.True(GameHost.WaitFor(InLobby, 20f));
-        StandIn.Step();
-        Assert.True(StandIn.Click("ShowdownBttn"));
-        Assert.NotNull(StandIn.Find("ShowdownWindow"));
-    }
-
-    [Fact]
     public void ShowdownPlaysX1ToX5ThenBossAtX6ThenCompletesToLobby()
     {
         GameHost.ToLobby();
@@ -125,11 +102,13 @@ public class ShowdownEndingTests
         Assert.Equal(11, app.GameData.RequestStartShowdownStage);
     }
 
-    [Fact]
-    public void FirstKillOfBoss2010OnStage900OpensEndingThenLobby()
+    [Fact] // and slip d7: the ending saves the run's rewards
+    public void FirstKillOfBoss2010OnStage900SavesTheRunOpensEndingThenLobby()
     {
-        GameHost.ToLobby();
+        var dir = GameHost.NewDataDir();
+        GameHost.ToLobby(dir);
         var app = GameHost.App;
+        var goldBefore = app.UserProperty.Gold.Value;
         Battle(900);
         KillWave();
         Assert.Equal(2010, KillWave()[0]);
@@ -142,6 +121,11 @@ public class ShowdownEndingTests
         Assert.True(StandIn.Click("StartButton"));
         Assert.True(GameHost.WaitFor(InLobby, 20f));
         Assert.Null(StandIn.Find("Scene_Ending"));
+
+        // The lobby does not save on entry: killed now, the next start loads what the ending saved.
+        GameHost.Boot(dir);
+        Assert.True(GameHost.App.UserProperty.HighestBattleReward > 0);
+        Assert.True(GameHost.App.UserProperty.Gold.Value > goldBefore);
     }
 
     [Fact]
