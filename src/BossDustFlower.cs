@@ -1,12 +1,13 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Boss that plants a row of monsters across the field under it as it enters.
+/// Boss that plants a row of monsters across the field under it as it enters. Its skill hides it
+/// in smoke: zombies pass through it while the smoke lasts.
 /// </summary>
 public class BossDustFlower : Monster
 {
-    [SerializeField] int summonID = 1001;
-
     protected override eMonsterSpawnType SpawnType { get { return eMonsterSpawnType.DustFlower; } }
 
     /// <summary>
@@ -22,5 +23,13 @@ public class BossDustFlower : Monster
             Monster mon = summon(summonID, canMove ? eMonsterSpawnType.Normal : eMonsterSpawnType.CenterSpawn_NoMove);
             mon.transform.position = new Vector3(x, y, 0f);
         }
+    }
+
+    protected override IEnumerator useSkill(List<Zombie> zombies)
+    {
+        playFX(App.Instance.FXElements.BossSmokeFX, transform.position);
+        GetComponent<Collider2D>().enabled = false;
+        yield return new WaitForSeconds(SkillPlayTime * 3f);
+        if (CurrentState != ePawnState.Death) GetComponent<Collider2D>().enabled = true;
     }
 }

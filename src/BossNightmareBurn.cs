@@ -1,12 +1,14 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Boss that summons monsters as it enters and turns into its burn-out form when it dies.
+/// Boss that summons monsters as it enters and turns into its burn-out form when it dies. Its skill
+/// burns a charge off every zombie on the field; a zombie left with none dies.
 /// </summary>
 public class BossNightmareBurn : Monster
 {
     [SerializeField] int burnOutID = 3002;
-    [SerializeField] int summonID = 1001;
     [SerializeField] int summonCount = 3;
 
     BossNightmareBurnOut burnOut;
@@ -21,6 +23,17 @@ public class BossNightmareBurn : Monster
     public void CreateSummonMonsters()
     {
         for (int i = 0; i < summonCount; i++) summon(summonID, eMonsterSpawnType.Normal);
+    }
+
+    protected override IEnumerator useSkill(List<Zombie> zombies)
+    {
+        foreach (Zombie z in zombies)
+        {
+            playFX(App.Instance.FXElements.BossBurnToZombieFX, z.transform.position);
+            z.decreaseAttackCount();
+            if (z.RemainAttCount <= 0) z.InstantDeath();
+        }
+        yield return new WaitForSeconds(SkillPlayTime);
     }
 
     protected override void onHPChanged()

@@ -1,8 +1,11 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Boss with a hidden partner, the super star, that comes out when the TV is down to half its HP,
-/// and an electric tower beside it.
+/// and an electric tower beside it. Its skill sends electricity through every zombie on the field,
+/// freezing it.
 /// </summary>
 public class BossRadiowaveTV : Monster
 {
@@ -21,6 +24,16 @@ public class BossRadiowaveTV : Monster
     {
         GameObject tower = Instantiate(App.Instance.FXElements.BossRadiowaveStaffElectricTower, transform.parent);
         tower.transform.position = transform.position + Vector3.right * 1.8f;
+    }
+
+    protected override IEnumerator useSkill(List<Zombie> zombies)
+    {
+        foreach (Zombie z in zombies)
+        {
+            playFX(App.Instance.FXElements.BossElectricWholeZombieFX, z.transform.position);
+            z.freeze();
+        }
+        yield return new WaitForSeconds(SkillPlayTime);
     }
 
     protected override void onHPChanged()

@@ -237,6 +237,14 @@ public static class CommonResources
         return list.Count == 0 ? null : list[Random.Range(0, list.Count)];
     }
 
+    /// <summary>
+    /// Zombies out on the field, landed and not used up: what a boss's skill acts on.
+    /// </summary>
+    public static List<Zombie> GetFieldZombies()
+    {
+        return zombies.FindAll(z => z != null && z.CurrentState != ePawnState.Spawn && z.CurrentState != ePawnState.Launch && z.CurrentState != ePawnState.Death && z.CurrentState != ePawnState.StageClose);
+    }
+
     public static List<Monster> GetInRangeMonster(Vector2 center, float range)
     {
         return monsters.FindAll(m => isTarget(m) && ((Vector2)m.transform.position - center).magnitude <= range + m.BoundRange);

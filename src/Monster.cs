@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,10 +9,22 @@ public class Monster : Pawn
 {
     [SerializeField] protected eMonsterSpawnType spawnType = eMonsterSpawnType.Normal;
     [SerializeField] protected float speed = 0.6f;
+    /// <summary>
+    /// What a boss summons (a phantom ship's ghosts too), and how often it uses its skill.
+    /// </summary>
+    [SerializeField] protected int summonID = 1001;
+    [SerializeField] protected float skillInterval = 8f;
+
+    /// <summary>
+    /// Seconds a boss skill plays; taps launch nothing meanwhile.
+    /// </summary>
+    protected const float SkillPlayTime = 1f;
 
     float maxHP;
     float currentHP;
     float shield;
+    float maxShield;
+    GameObject shieldFX;
     bool isFreeze;
 
     public int MonsterID { get; set; }
@@ -31,7 +44,7 @@ public class Monster : Pawn
         currentScene = eScene.Battle;
         MonsterID = status.ID;
         maxHP = currentHP = status.MaxHP;
-        shield = status.MaxShield;
+        shield = maxShield = status.MaxShield;
         KillReward = status.Reward;
         moveSpeed = speed;
 
@@ -56,6 +69,7 @@ public class Monster : Pawn
         maxHP *= firmUpDic[eBattleStatus.ReduceMonHP];
         currentHP = maxHP;
         shield *= firmUpDic[eBattleStatus.ReduceMonHP];
+        maxShield = shield;
     }
 
     public void OnStageChange(eStageState state)
@@ -71,6 +85,108 @@ public class Monster : Pawn
         StateDuration = 0f;
     }
 
+    void Start()
+    {
+        // A boss in battle uses its skill, if it has one, on its own timer while it lives.
+        if (currentScene == eScene.Battle && CommonResources.IsBossID(MonsterID)) StartCoroutine(skillLoop());
+    }
+
+    /// <summary>
+    /// Every skillInterval seconds, as soon as zombies are out on the field and the boss is not frozen.
+    /// </summary>
+    IEnumerator skillLoop()
+    {
+        while (true)
+        {
+            yield return new WaitForSeconds(skillInterval);
+            List<Zombie> zombies;
+            while ((zombies = CommonResources.GetFieldZombies()).Count == 0 || isFreeze) yield return null;
+            if (CurrentState == ePawnState.Death) yield break;
+            IEnumerator skill = useSkill(zombies);
+            if (skill == null) yield break;
+            CommonResources.isBossActing = true;
+            yield return skill;
+            CommonResources.isBossActing = false;
+        }
+    }
+
+    /// <summary>
+    /// The boss's skill on the zombies out on the field; null for a monster without one. Bosses with
+    /// a class of their own override it.
+    /// </summary>
+    protected virtual IEnumerator useSkill(List<Zombie> zombies)
+    {
+        switch (SpawnType)
+        {
+            case eMonsterSpawnType.BossMotherShip: return summonMonsters();
+            case eMonsterSpawnType.BossHeadhunter: return killZombie(zombies[Random.Range(0, zombies.Count)]);
+            case eMonsterSpawnType.BossRedHood: return moveAndPush(zombies[Random.Range(0, zombies.Count)], zombies);
+            case eMonsterSpawnType.BossSeimei: return warp();
+            case eMonsterSpawnType.BossPrince: return raiseShield();
+        }
+        return null;
+    }
+
+    // Mother ship: three monsters come out.
+    IEnumerator summonMonsters()
+    {
+        for (int i = 0; i < 3; i++) playFX(App.Instance.FXElements.BossSummonsMonsterFX, summon(summonID, eMonsterSpawnType.Normal).transform.position);
+        yield return new WaitForSeconds(SkillPlayTime);
+    }
+
+    // Headhunter: one zombie dies outright.
+    IEnumerator killZombie(Zombie zombie)
+    {
+        playFX(App.Instance.FXElements.BossInstantDeathFX, zombie.transform.position);
+        zombie.InstantDeath();
+        yield return new WaitForSeconds(SkillPlayTime);
+    }
+
+    // Red Hood: moves over a zombie and pushes the zombies near her away; they slow as they slide.
+    IEnumerator moveAndPush(Zombie target, List<Zombie> zombies)
+    {
+        FXElements fx = App.Instance.FXElements;
+        playFX(fx.BossRedHoddMoveFX, transform.position);
+        transform.position = new Vector3(target.transform.position.x, Mathf.Min(target.transform.position.y + 1.5f, CommonResources.PlayFence.w - BoundRange), 0f);
+        playFX(fx.BossRedHoddMoveFX, transform.position);
+        foreach (Zombie z in zombies)
+        {
+            Vector2 away = z.transform.position - transform.position;
+            if (away.magnitude > 3f) continue;
+            playFX(fx.BossRedHoodPushToZombieFX, z.transform.position);
+            z.PushSlowZombie(away.normalized * 10f);
+        }
+        yield return new WaitForSeconds(SkillPlayTime);
+    }
+
+    // Seimei: warps to another point of the field's upper half.
+    IEnumerator warp()
+    {
+        Vector4 fence = CommonResources.PlayFence;
+        playFX(App.Instance.FXElements.BossWarpFX, transform.position);
+        transform.position = new Vector3(Random.Range(fence.x + BoundRange, fence.y - BoundRange), Random.Range(CommonResources.PlayCenter.y, fence.w - BoundRange), 0f);
+        playFX(App.Instance.FXElements.BossWarpFX, transform.position);
+        yield return new WaitForSeconds(SkillPlayTime);
+    }
+
+    // Prince: his shield comes back whole, and shows until it is broken.
+    IEnumerator raiseShield()
+    {
+        shield = maxShield;
+        if (shieldFX == null) shieldFX = Instantiate(App.Instance.FXElements.BossShieldFX, transform);
+        yield return new WaitForSeconds(SkillPlayTime);
+    }
+
+    /// <summary>
+    /// Plays a boss effect at a point; it removes itself when done.
+    /// </summary>
+    protected void playFX(FXDestroySelf fx, Vector3 pos)
+    {
+        FXDestroySelf obj = Instantiate(fx, transform.parent);
+        obj.transform.position = pos;
+        obj.Play();
+    }
+
     /// <summary>
     /// The shield takes damage first; isTrait marks trait damage (its own pop-up colour).
     /// </summary>
@@ -81,6 +197,7 @@ public class Monster : Pawn
         App app = App.Instance;
         float toHP = Mathf.Max(0f, damage - shield);
         shield = Mathf.Max(0f, shield - damage);
+        if (shield <= 0f && shieldFX != null) Destroy(shieldFX);
         currentHP -= toHP;
 
         if (isCritical) app.ShowCriDmgPopMsg(damage, hitPos);
@@ -125,6 +242,8 @@ public class Monster : Pawn
     {
         isFreeze = false;
         Animator.speed = 1f;
+        // A skill cut short by death holds the taps no longer.
+        if (CommonResources.IsBossID(MonsterID)) CommonResources.isBossActing = false;
         SetCurrentState(ePawnState.Death);
     }
 
@@ -149,7 +268,11 @@ public class Monster : Pawn
 
         app.UserProperty.MonsterKillCountDic[MonsterID]++;
         app.AddAchieveValueKillCount();
-        if (CommonResources.IsBossID(MonsterID)) CommonResources.BossKilled();
+        if (CommonResources.IsBossID(MonsterID))
+        {
+            playFX(app.FXElements.BossClearFX, pos);
+            CommonResources.BossKilled();
+        }
     }
 
     /// <summary>
@@ -163,6 +286,8 @@ public class Monster : Pawn
         mon.spawnType = type;
         mon.SetMonsterStatus(status);
         mon.SetMonsterFirmUpStatue(app.GameData.BattleStatusDic);
+        // A ghost flies out of its summoner; the other spawn patterns place the monster themselves.
+        mon.transform.position = transform.position;
         CommonResources.AddMonster(mon);
         mon.InitializeState(ePawnState.Spawn);
         return mon;

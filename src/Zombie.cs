@@ -11,6 +11,7 @@ public class Zombie : Pawn
     float freezeElapsedTime;
 
     bool isPushed;
+    public bool IsPushed { get { return isPushed; } }
 
     System.IDisposable canceler;
 

@@ -21,6 +21,8 @@ public class ZombieStateMove : FSMState
 
 	public override void Doing()
 	{
+		// A boss's push moves it until the push is over.
+		if( zom.IsPushed ) return;
 		Vector2 pos = zom.transform.position;
 		Monster target = null;
 		float nearest = float.MaxValue;

@@ -240,4 +240,43 @@ public class BattleExtrasTests
         Assert.All(fx.Where(f => f != null), f => Assert.False(f.gameObject.activeSelf));
         Assert.NotNull(app.BattleDmgFX.PopBattleObj(Vector2.zero));
     }
+
+    // A boss's skill on its timer acts on the zombies out on the field; taps launch nothing meanwhile.
+    [Theory]
+    [InlineData(2002)] // Headhunter: killed outright
+    [InlineData(2003)] // Phantom Ship: pushed away for a charge, and a ghost comes out
+    [InlineData(2004)] // Dr. Chicken: pushed down for free
+    [InlineData(2005)] // Red Hood: moves over the zombie and pushes it away, slowing, for a charge
+    [InlineData(2006)] // Radiowave TV: frozen
+    public void BossSkillActsOnTheZombiesOnTheField(int bossID)
+    {
+        var page = toBattle((bossID - 2001) * 100 + 1, 1, () => { for (int i = 0; i < 12; i++) up.AddZombie(110); }, 1);
+        killAll();
+        Assert.True(GameHost.WaitFor(() => state == eStageState.Watch, 30f));
+        var boss = CommonResources.CurrentMonsters.Single(m => m.MonsterID == bossID);
+        Vector3 bossPos = boss.transform.position;
+        Zombie zom = null;
+        int charges = 0;
+        // One zombie at a time out on the field until the skill plays.
+        Assert.True(GameHost.WaitFor(() =>
+        {
+            if (CommonResources.isBossActing) return true;
+            var field = CommonResources.GetFieldZombies();
+            if (field.Count > 0) { zom = field[0]; charges = zom.RemainAttCount; }
+            else if (page.currentZombies.All(z => z.CurrentState == ePawnState.Spawn || z.CurrentState == ePawnState.Death))
+                StandIn.Tap(page.currentZombies.First(z => z.CurrentState == ePawnState.Spawn && z.gameObject.activeInHierarchy).transform.position);
+            return false;
+        }, 30f), "the boss never used its skill");
+        if (bossID == 2002) Assert.Equal(ePawnState.Death, zom.CurrentState);
+        if (bossID == 2006) Assert.True(zom.IsFreeze);
+        if (bossID >= 2003 && bossID <= 2005) Assert.True(zom.IsPushed);
+        if (bossID == 2004) Assert.Equal(charges, zom.RemainAttCount);
+        if (bossID == 2003 || bossID == 2005) Assert.True(zom.RemainAttCount < charges);
+        if (bossID == 2003) Assert.Contains(CommonResources.CurrentMonsters, m => m.MonsterID == 1001);
+        if (bossID == 2005) Assert.NotEqual(bossPos, boss.transform.position);
+        int launched = ready(page);
+        StandIn.Tap(page.currentZombies.First(z => z.CurrentState == ePawnState.Spawn && z.gameObject.activeInHierarchy).transform.position);
+        Assert.Equal(launched, ready(page));
+        Assert.True(GameHost.WaitFor(() => !CommonResources.isBossActing, 2f));
+    }
 }
