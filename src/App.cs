@@ -836,7 +836,7 @@ public partial class App : MonoBehaviour
 
     public void CompositeZombieInRange(Zombie target)
     {
-        if (target.LobbyData.IsLock || target.ZombieID >= GameData.MaxZombieID) // 최고 등급은 다음 등급이 없다
+        if (target.LobbyData.IsLock || target.ZombieID >= GameData.MaxZombieID) // the top grade has no next grade
         {
             target.SetCurrentState(ePawnState.Lobby_Stroll);
             return;
@@ -878,7 +878,7 @@ public partial class App : MonoBehaviour
 
             if (comp1.LobbyData.IsLock) continue;
             if (comp1.LobbyData.IsDispatched) continue;
-            if (comp1.ZombieID >= GameData.MaxZombieID) continue; // 최고 등급은 합성하지 않는다
+            if (comp1.ZombieID >= GameData.MaxZombieID) continue; // nor does a top-grade pair merge
 
             for (int j = i + 1; j < currentZombies.Count; j++)
             {
