@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The host's part of Unity: it starts scene "App", runs the player loop at a fixed frame time and
-// plays the input lines read from standard input until they end. `show` lists the texts and the lobby zombies.
-//   click NAME | tap X Y | drag X1 Y1 X2 Y2 | hold X Y SECONDS | key KEYCODE | wait SECONDS
+// plays the input lines read from standard input until they end. `show` lists the texts, the lobby zombies and camera.
+//   click NAME [N] | tap X Y | drag X1 Y1 X2 Y2 [SECONDS] | hold X Y SECONDS | key KEYCODE | wait SECONDS
 //   pause | resume | show          (X, Y are world coordinates; '#' starts a comment)
 public static class Program
 {
@@ -23,11 +23,12 @@ public static class Program
             Func<int, float> num = i => float.Parse(words[i], CultureInfo.InvariantCulture);
             switch (words[0])
             {
-                case "click":
-                    if (!StandIn.Click(string.Join(" ", words.Skip(1)))) Console.WriteLine("no active object: " + words[1]);
+                case "click": // a last word that is a number N picks the N-th active object of the name
+                    int nth = words.Length > 2 && int.TryParse(words[^1], out int n) ? n : 0;
+                    if (!StandIn.Click(string.Join(" ", words.Skip(1).SkipLast(nth > 0 ? 1 : 0)), nth)) Console.WriteLine("no active object: " + words[1]);
                     break;
                 case "tap": StandIn.Tap(new Vector3(num(1), num(2), 0f)); break;
-                case "drag": StandIn.Drag(new Vector3(num(1), num(2), 0f), new Vector3(num(3), num(4), 0f), 10); break;
+                case "drag": StandIn.Drag(new Vector3(num(1), num(2), 0f), new Vector3(num(3), num(4), 0f), words.Length > 5 ? (int)Math.Ceiling(num(5) / StandIn.FrameTime) : 10); break;
                 case "hold": StandIn.Hold(new Vector3(num(1), num(2), 0f), num(3)); break;
                 case "key": StandIn.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); break;
                 case "wait": StandIn.Wait(num(1)); break;
@@ -38,7 +39,7 @@ public static class Program
             }
             StandIn.Step();
         }
-        if (!StandIn.QuitRequested) StandIn.ApplicationQuit();
+        StandIn.ApplicationQuit(); // at end of input or once the game called Application.Quit, as Unity does
         return 0;
     }
 
@@ -52,7 +53,8 @@ public static class Program
             var text = go.GetComponent<Text>();
             if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " / "));
         }
-        if (App.Instance.CurrentScene == eScene.Lobby)
-            foreach (var z in UnityEngine.Object.FindObjectsOfType<Zombie>()) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  zombie {0} at {1:0.0} {2:0.0}{3}", z.ZombieID, z.transform.position.x, z.transform.position.y, z.LobbyData.IsLock ? " (locked)" : ""));
+        if (App.Instance.CurrentScene != eScene.Lobby) return;
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  camera at {0:0.00} {1:0.00}", App.Instance.MainCamera.transform.position.x, App.Instance.MainCamera.transform.position.y));
+        foreach (var z in App.Instance.GetCurrentZombies()) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  zombie {0} at {1:0.0} {2:0.0}{3}", z.ZombieID, z.transform.position.x, z.transform.position.y, z.LobbyData.IsLock ? " (locked)" : ""));
     }
 }

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -17,7 +19,8 @@ namespace UnityEngine
         public static string PersistentDataPath { get; set; } = Path.GetFullPath(Env("ZM_DATA_DIR", "userdata"));
         public static RuntimePlatform Platform { get; set; } = Enum.Parse<RuntimePlatform>(Env("ZM_PLATFORM", "Android"));
         public static SystemLanguage SystemLanguage { get; set; } = Enum.Parse<SystemLanguage>(Env("ZM_LANGUAGE", "English"));
-        public static string DeviceId { get; set; } = Env("ZM_DEVICE_ID", "standin-device-0001");
+        // this machine's own id, as Unity's is a hash of the device's; no setting changes it
+        public static string DeviceId { get; set; } = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName)));
         public static bool IsEditor { get; set; } = Env("ZM_EDITOR", "0") == "1";
         public static bool InternetReachable { get; set; } = true;
         public static bool IsEUNetwork { get; set; } = Env("ZM_EU", "0") == "1";
@@ -54,7 +57,7 @@ namespace UnityEngine
 
         public static void Step(int frames = 1)
         {
-            for (int i = 0; i < frames; i++) Frame();
+            for (int i = 0; i < frames && !QuitRequested; i++) Frame();
         }
         public static void Wait(float seconds) => Step(Math.Max(1, (int)Math.Ceiling(seconds / FrameTime - 1e-4)));
 
@@ -92,9 +95,10 @@ namespace UnityEngine
         public static GameObject Find(string name) => objs.LastOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
         public static IEnumerable<GameObject> ActiveObjects() => objs.Where(g => !g.destroyed && g.activeInHierarchy).ToList();
 
-        public static bool Click(string objectName)
+        // nth (from 1) picks among the active objects of that name in their listing order; 0 the last one
+        public static bool Click(string objectName, int nth = 0)
         {
-            var g = Find(objectName);
+            var g = nth > 0 ? ActiveObjects().Where(x => x.name == objectName).ElementAtOrDefault(nth - 1) : Find(objectName);
             if (g == null) return false;
             var b = g.GetComponent<UI.Button>();
             if (b != null)
@@ -120,11 +124,14 @@ namespace UnityEngine
             Input.pendMouse[0] = true; Step();
             Input.pendMouse[0] = false; Step();
         }
+        // The pointer moves along the screen path the two points have at the press, as a finger does
+        // when the camera moves (the lobby scroller).
         public static void Drag(Vector3 fromWorld, Vector3 toWorld, int frames)
         {
-            Point(fromWorld);
+            Point(toWorld); var to = Input.mouse;
+            Point(fromWorld); var from = Input.mouse;
             Input.pendMouse[0] = true; Step();
-            for (int i = 1; i <= frames; i++) { Point(Vector3.Lerp(fromWorld, toWorld, (float)i / Math.Max(1, frames))); Step(); }
+            for (int i = 1; i <= frames; i++) { Input.mouse = Vector3.Lerp(from, to, (float)i / Math.Max(1, frames)); Step(); }
             Input.pendMouse[0] = false; Step();
         }
         public static void Hold(Vector3 worldPos, float seconds)
