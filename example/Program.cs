@@ -53,6 +53,12 @@ public static class Program
             var text = go.GetComponent<Text>();
             if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " / "));
         }
+        if (page is BattlePage)
+        {
+            // The monsters, and the zombies out on the field with what a boss's skill left on them.
+            foreach (var m in CommonResources.CurrentMonsters) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  monster {0} at {1:0.0} {2:0.0}", m.MonsterID, m.transform.position.x, m.transform.position.y));
+            foreach (var z in CommonResources.GetFieldZombies()) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  zombie {0} {1} at {2:0.0} {3:0.0} charges {4}{5}", z.ZombieID, z.CurrentState, z.transform.position.x, z.transform.position.y, z.RemainAttCount, z.IsFreeze ? " (frozen)" : z.IsPushed ? " (pushed)" : ""));
+        }
         if (App.Instance.CurrentScene != eScene.Lobby) return;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  camera at {0:0.00} {1:0.00}", App.Instance.MainCamera.transform.position.x, App.Instance.MainCamera.transform.position.y));
         foreach (var z in App.Instance.GetCurrentZombies()) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  zombie {0} at {1:0.0} {2:0.0}{3}", z.ZombieID, z.transform.position.x, z.transform.position.y, z.LobbyData.IsLock ? " (locked)" : ""));
