@@ -7,20 +7,15 @@ using VoxelBusters.NativePlugins;
 
 public class CloudSaveManager : MonoBehaviour
 {
-    string value;
-    Action<bool> onSuccess;
     Action<eCloudDataStoreValueChangeReason, string> onError;
 
     public void SetSynchroniseCallback(Action<bool> onSuccess, Action<eCloudDataStoreValueChangeReason, string> onError)
     {
-        this.onSuccess = onSuccess;
         this.onError = onError;
     }
 
-    // kept on this device only
     public void SetString(string value)
     {
-        this.value = value;
     }
 
     public void SynchroniseManually()

@@ -27,23 +27,19 @@ namespace UnityEngine
         public static void Quit() { StandIn.QuitRequested = true; }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
+    public enum LogType { Error, Warning = 2, Log, Exception }
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-        Hungarian = 18
+        Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23,
+        Russian = 30, Spanish = 34, Thai = 36, ChineseSimplified = 40, ChineseTraditional = 41
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => StandIn.DeviceId;
         public static string deviceModel => "StandIn Device";
-        public static string operatingSystem => StandIn.Platform == RuntimePlatform.IPhonePlayer ? "iOS 14.0" : "Android OS 10 / API-29";
     }
 
     public static class Debug
@@ -56,15 +52,9 @@ namespace UnityEngine
             Application.RaiseLog(msg, "", type);
         }
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
     }
 
     public static class Gizmos
@@ -78,8 +68,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
         static Store store;
         static string File => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
@@ -87,14 +75,9 @@ namespace UnityEngine
         internal static void Clear() => store = null;
 
         public static void SetInt(string key, int value) { DeleteKey(key); S.ints[key] = value; }
-        public static void SetFloat(string key, float value) { DeleteKey(key); S.floats[key] = value; }
-        public static void SetString(string key, string value) { DeleteKey(key); S.strings[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
-        public static void DeleteKey(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
-        public static void DeleteAll() { store = new Store(); }
+        public static bool HasKey(string key) => S.ints.ContainsKey(key);
+        public static void DeleteKey(string key) { S.ints.Remove(key); }
         public static void Save()
         {
             if (store != null) System.IO.File.WriteAllText(File, JsonSerializer.Serialize(store));

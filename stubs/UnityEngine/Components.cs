@@ -1,8 +1,6 @@
 // Stand-ins for Unity's built-in components and assets: Camera, Canvas, renderers, sprites,
-// text meshes, particles, audio (records what is played, no device), Animator/Animation
-// (record the last state and parameters, no animation), ScriptableObject.
+// text meshes, particles, audio (no device), Animator/Animation (no animation), ScriptableObject.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -11,7 +9,6 @@ namespace UnityEngine
     {
         public static Camera main => Object.FindObjectsOfType<Camera>().Where(c => c.enabled)
             .OrderBy(c => c.CompareTag("MainCamera") ? 0 : 1).FirstOrDefault();
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
         public float farClipPlane { get; set; } = 1000;
         public float aspect => (float)Screen.width / Screen.height;
@@ -32,60 +29,41 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
-        public RenderMode renderMode { get; set; }
-        public int sortingOrder { get; set; }
         internal override void OnAttach() => ((RectTransform)transform).sizeDelta = new Vector2(Screen.width, Screen.height);
     }
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
-    public class Renderer : Behaviour
-    {
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-    }
+    public class Renderer : Behaviour { }
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
     }
-    public sealed class MeshRenderer : Renderer { }
 
     public sealed class Sprite : Object { }
     public class Texture : Object { }
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text => System.Text.Encoding.UTF8.GetString(data);
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() { isPlaying = false; particleCount = 0; }
-        public void Emit(int count) { particleCount += count; }
+        public void Stop() { }
+        public void Emit(int count) { }
     }
 
     public sealed class AudioClip : Object
@@ -100,41 +78,24 @@ namespace UnityEngine
         public float volume { get; set; } = 1;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public List<AudioClip> played { get; } = new List<AudioClip>();
         public bool isPlaying => playing && clip != null && (loop || Time.unscaledTime < start + clip.length);
-        public void Play() { playing = true; start = Time.unscaledTime; played.Add(clip); }
-        public void PlayOneShot(AudioClip c) => played.Add(c);
-        public void PlayOneShot(AudioClip c, float volumeScale) => played.Add(c);
-        public void Stop() { playing = false; }
+        public void Play() { playing = true; start = Time.unscaledTime; }
+        public void PlayOneShot(AudioClip c) { }
         public void Pause() { playing = false; }
     }
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public float speed { get; set; } = 1;
-        public string state { get; private set; }
-        public string lastTrigger { get; private set; }
-        public void Play(string stateName) => state = stateName;
-        public void Play(string stateName, int layer) => state = stateName;
-        public void SetTrigger(string name) { lastTrigger = name; values[name] = true; }
-        public void SetBool(string name, bool value) => values[name] = value;
-        public bool GetBool(string name) => values.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => values[name] = value;
-        public void SetFloat(string name, float value) => values[name] = value;
+        public void Play(string stateName) { }
+        public void Play(string stateName, int layer) { }
+        public void SetTrigger(string name) { }
+        public void SetBool(string name, bool value) { }
     }
-    public sealed class Animation : Behaviour
-    {
-        public string lastPlayed { get; private set; }
-        public bool isPlaying => false;
-        public bool Play() => true;
-        public bool Play(string animation) { lastPlayed = animation; return true; }
-        public void Stop() { }
-    }
+    public sealed class Animation : Behaviour { }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -38,18 +37,6 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> p;
-        public WaitUntil(Func<bool> predicate) { p = predicate; }
-        public override bool keepWaiting => !p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> p;
-        public WaitWhile(Func<bool> predicate) { p = predicate; }
-        public override bool keepWaiting => p();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -70,22 +57,21 @@ namespace UnityEngine
         static readonly List<Coroutine> all = new List<Coroutine>();
         internal MonoBehaviour mb;
         internal IEnumerator root;
-        internal string invoke;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object wait;
         float until;
         int frame = -1;
         internal bool done;
 
-        internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine, string invoke)
+        internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            if (invoke == null && !mb.gameObject.activeInHierarchy)
+            if (!mb.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { mb = mb, root = routine, invoke = invoke };
+            var c = new Coroutine { mb = mb, root = routine };
             c.stack.Push(routine);
             all.Add(c);
             c.Advance();

@@ -31,7 +31,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => curKeys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => curKeys.Contains(key) && !lastKeys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !curKeys.Contains(key) && lastKeys.Contains(key);
-        public static int touchCount => 0;
         public static Touch GetTouch(int index) => default;
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool touchPressureSupported => false;
@@ -39,21 +38,14 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
         public float pressure { get; set; }
         public float maximumPossiblePressure { get; set; }
     }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Menu = 319
+        Escape = 27,
+        B = 98, D = 100, K = 107
     }
 
     public static class Time
@@ -63,8 +55,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
 
@@ -90,7 +80,6 @@ namespace UnityEngine
         public static int width => 720;
         public static int height => 1280;
         public static float dpi => 320;
-        public static Rect safeArea => new Rect(0, 0, width, height);
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
     public static class SleepTimeout

@@ -1,21 +1,18 @@
 // Stand-in for Unity's 2D physics: Rigidbody2D velocity moves the transform; overlapping
-// circle/box colliders send OnCollision*2D (or OnTrigger*2D) to both objects. No forces, no bounce.
+// circle/box colliders send OnCollision*2D to both objects. No forces, no bounce.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Static = 2 }
 
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public float gravityScale { get; set; } = 1;
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
     }
 
     public abstract class Collider2D : Behaviour
@@ -28,7 +25,6 @@ namespace UnityEngine
         internal abstract Vector2 Extents { get; }
         // Nearest point of the shape to p (p itself when inside).
         internal abstract Vector2 Closest(Vector2 p);
-        public Bounds bounds => new Bounds(new Vector3(Center.x, Center.y, transform.position.z), Extents * 2);
         public bool OverlapPoint(Vector2 point) => (Closest(point) - point).sqrMagnitude < 1e-10f;
         public Vector2 ClosestPoint(Vector2 position) => Closest(position);
     }
@@ -59,17 +55,11 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
     }
 
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public ContactPoint2D[] contacts { get; internal set; }
@@ -77,13 +67,11 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
         internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         static IEnumerable<T> Active<T>() where T : Component =>
             StandIn.objs.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.GetComponents<T>());
 
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPointAll(point).FirstOrDefault();
         public static Collider2D[] OverlapPointAll(Vector2 point) =>
             Active<Collider2D>().Where(c => c.enabled && c.OverlapPoint(point)).ToArray();
 
@@ -122,20 +110,15 @@ namespace UnityEngine
 
         static void Contact(Collider2D a, Collider2D b, string phase)
         {
-            if (a.isTrigger || b.isTrigger)
-            {
-                Tell(a, "OnTrigger" + phase + "2D", b);
-                Tell(b, "OnTrigger" + phase + "2D", a);
-                return;
-            }
+            if (a.isTrigger || b.isTrigger) return;
             Vector2 pt = (a.Closest(b.Center) + b.Closest(a.Center)) / 2;
-            Tell(a, "OnCollision" + phase + "2D", Hit(a, b, pt));
-            Tell(b, "OnCollision" + phase + "2D", Hit(b, a, pt));
+            Tell(a, "OnCollision" + phase + "2D", Hit(b, pt));
+            Tell(b, "OnCollision" + phase + "2D", Hit(a, pt));
         }
-        static Collision2D Hit(Collider2D self, Collider2D other, Vector2 pt)
+        static Collision2D Hit(Collider2D other, Vector2 pt)
         {
-            var cp = new ContactPoint2D { point = pt, normal = (self.Center - other.Center).normalized, collider = other, otherCollider = self };
-            return new Collision2D { collider = other, otherCollider = self, contacts = new[] { cp } };
+            var cp = new ContactPoint2D { point = pt };
+            return new Collision2D { collider = other, contacts = new[] { cp } };
         }
         static void Tell(Collider2D c, string msg, object arg)
         {

@@ -4,6 +4,5 @@ namespace UnityEngine.Rendering
     public sealed class SortingGroup : Behaviour
     {
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 }

@@ -17,17 +17,13 @@ namespace UnityEngine.SceneManagement
     {
         internal readonly SceneData d;
         internal Scene(SceneData d) { this.d = d; }
-        public string name => d?.name;
         public bool isLoaded => d != null && d.loaded;
         public int handle => d?.GetHashCode() ?? 0;
-        public bool IsValid() => d != null;
         public GameObject[] GetRootGameObjects()
         {
             var d = this.d;
             return StandIn.objs.Where(g => !g.destroyed && g.transform.parent == null && g.scn == d && d != null).ToArray();
         }
-        public static bool operator ==(Scene a, Scene b) => a.d == b.d;
-        public static bool operator !=(Scene a, Scene b) => a.d != b.d;
         public override bool Equals(object o) => o is Scene s && s.d == d;
         public override int GetHashCode() => handle;
     }
@@ -44,8 +40,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => scenes.Count;
-        public static Scene GetActiveScene() => new Scene(active);
         public static Scene GetSceneByName(string name) => new Scene(scenes.LastOrDefault(s => s.name == name));
         public static bool SetActiveScene(Scene scene)
         {
@@ -57,9 +51,6 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
-        public static void LoadScene(string sceneName) => Load(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Load(sceneName, mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(() => Load(sceneName, mode));
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
         public static AsyncOperation UnloadSceneAsync(Scene scene) => Queue(() => Unload(scene.d));

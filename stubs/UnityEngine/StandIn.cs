@@ -218,7 +218,7 @@ namespace UnityEngine
             {
                 if (c.on) { c.on = false; Send(c, "OnDisable", null); }
                 if (c.awoken) Send(c, "OnDestroy", null);
-                if (c is MonoBehaviour m) { m.StopAllCoroutines(); m.CancelInvoke(); }
+                if (c is MonoBehaviour m) m.StopAllCoroutines();
                 c.destroyed = true;
                 c.gameObject.comps.Remove(c);
             }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Transform and RectTransform: local/world TRS, parenting, siblings.
+// Stand-in for UnityEngine.Transform and RectTransform: local/world TRS, parenting.
 // Every GameObject gets a RectTransform (no layout is done).
 using System.Collections;
 using System.Collections.Generic;
@@ -26,11 +26,7 @@ namespace UnityEngine
             get => par == null ? lr : par.rotation * lr;
             set => lr = par == null ? value : Quaternion.Inverse(par.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -43,12 +39,7 @@ namespace UnityEngine
             return new Vector3(Div(p.x, ls.x), Div(p.y, ls.y), Div(p.z, ls.z));
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo) =>
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo) => Turn(Quaternion.Euler(eulers), relativeTo);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
@@ -81,14 +72,6 @@ namespace UnityEngine
             }
             StandIn.Refresh(gameObject);
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.par) if (t == p) return true; return false; }
-        public void SetSiblingIndex(int index)
-        {
-            if (par == null) return;
-            par.kids.Remove(this);
-            par.kids.Insert(Mathf.Clamp(index, 0, par.kids.Count), this);
-        }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public Transform Find(string n)
         {
             Transform t = this;
@@ -106,21 +89,14 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; }
         public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
         internal override void CopyTo(Transform t)
         {
             base.CopyTo(t);
             var r = (RectTransform)t;
-            r.anchorMin = anchorMin; r.anchorMax = anchorMax; r.sizeDelta = sizeDelta; r.offsetMin = offsetMin; r.offsetMax = offsetMax;
+            r.sizeDelta = sizeDelta; r.offsetMin = offsetMin; r.offsetMax = offsetMax;
         }
     }
 }

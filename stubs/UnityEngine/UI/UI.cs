@@ -8,7 +8,6 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
     public class BaseRaycaster : UIBehaviour { }
 }
@@ -27,9 +26,7 @@ namespace UnityEngine.UI
     }
     public class Image : MaskableGraphic
     {
-        float fill = 1;
         public Sprite sprite { get; set; }
-        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
     }
 
     public class Selectable : UIBehaviour
@@ -42,17 +39,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-    }
-    public class Toggle : Selectable
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        bool on;
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public bool isOn
-        {
-            get => on;
-            set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
-        }
     }
     public class Slider : Selectable
     {
@@ -73,13 +59,7 @@ namespace UnityEngine.UI
             }
         }
     }
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content { get; set; }
-        public Vector2 velocity { get; set; }
-        public Vector2 normalizedPosition { get; set; } = new Vector2(0, 1);
-        public float verticalNormalizedPosition { get => normalizedPosition.y; set => normalizedPosition = new Vector2(normalizedPosition.x, value); }
-    }
+    public class ScrollRect : UIBehaviour { }
     public class CanvasScaler : UIBehaviour
     {
         public float matchWidthOrHeight { get; set; }
