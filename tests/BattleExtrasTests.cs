@@ -265,6 +265,7 @@ public class BattleExtrasTests
         Vector3 bossPos = boss.transform.position;
         Zombie zom = null;
         int charges = 0;
+        Vector3 front() => page.currentZombies.First(z => z.CurrentState == ePawnState.Spawn && z.gameObject.activeInHierarchy).transform.position;
         // One zombie at a time out on the field until the skill plays.
         Assert.True(GameHost.WaitFor(() =>
         {
@@ -272,7 +273,7 @@ public class BattleExtrasTests
             var field = CommonResources.GetFieldZombies();
             if (field.Count > 0) { zom = field[0]; charges = zom.RemainAttCount; }
             else if (page.currentZombies.All(z => z.CurrentState == ePawnState.Spawn || z.CurrentState == ePawnState.Death))
-                StandIn.Tap(page.currentZombies.First(z => z.CurrentState == ePawnState.Spawn && z.gameObject.activeInHierarchy).transform.position);
+                StandIn.Tap(front());
             return false;
         }, 30f), "the boss never used its skill");
         if (bossID == 2002) Assert.Equal(ePawnState.Death, zom.CurrentState);
@@ -283,7 +284,7 @@ public class BattleExtrasTests
         if (bossID == 2003) Assert.Contains(CommonResources.CurrentMonsters, m => m.MonsterID == 1001);
         if (bossID == 2005) Assert.NotEqual(bossPos, boss.transform.position);
         int launched = ready(page);
-        StandIn.Tap(page.currentZombies.First(z => z.CurrentState == ePawnState.Spawn && z.gameObject.activeInHierarchy).transform.position);
+        StandIn.Tap(front());
         Assert.Equal(launched, ready(page));
         Assert.True(GameHost.WaitFor(() => !CommonResources.isBossActing, 2f));
     }
