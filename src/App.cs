@@ -311,15 +311,10 @@ public partial class App : MonoBehaviour
 
         networkErrorWindow.RBActive = true;
         networkErrorWindow.RBttnText = Lang.Word(90000004);
-        networkErrorWindow.RBttnAction = () =>
-        {
-            TimeErrorCode = eErrorTime.Ignored;
-        };
+        // Closing the warning leaves the clock check's result as it is.
+        networkErrorWindow.RBttnAction = () => { };
 
-        networkErrorWindow.BackAction = () =>
-        {
-            TimeErrorCode = eErrorTime.Ignored;
-        };
+        networkErrorWindow.BackAction = () => { };
 
         networkErrorWindow.WidthSize = 155;
         networkErrorWindow.HeightSize = 100;
@@ -1806,14 +1801,15 @@ public partial class App : MonoBehaviour
 
                 popupWindowQueue.Dequeue();
 
+                // Touch comes back before the next popup, which takes it away again.
+                SetZombieEnableTouch();
+
                 if (popupWindowQueue.Count > 0)
                 {
                     var waiting = popupWindowQueue.ToArray();
                     popupWindowQueue.Clear();
                     foreach (var info in waiting) ShowPopupWindow(info);
                 }
-
-                SetZombieEnableTouch();
 
                 for (int i=0; i<disposer.Count; i++)
                 {
@@ -2147,6 +2143,9 @@ public partial class App : MonoBehaviour
                 Application.OpenURL("https://support.example/hc/ko");
             else
                 Application.OpenURL("https://support.example/hc/en-us");
+
+            // Back from the support page, the popup comes again to retry or quit.
+            showCheckDataPopup(onRetry);
         };
 
         dataErrorInfo.BackAction = () =>
@@ -2200,7 +2199,7 @@ public partial class App : MonoBehaviour
 
             RequestWaitBackkey++;
 
-            FadeInWindow fadeInWindow = new FadeInWindow(window, 8.0f);
+            FadeInWindow fadeInWindow = new FadeInWindow(window, speed);
 
             var fadeInCancel = Observable.FromMicroCoroutine(fadeInWindow.UIPlayFadeIn).Subscribe(_ =>
             {

@@ -252,8 +252,7 @@ public class UILibraryMonsterNormal : UILibraryMonsterTab
     }
 
     /// <summary>
-    /// Checks every kill record with an ID of 2000 or less, including 2000 itself and monsters
-    /// above allowMaxID.
+    /// Checks every kill record with an ID up to allowMaxID, the monsters that have a slot.
     /// </summary>
     public bool IsExistLibMonNormalReward()
     {
@@ -261,7 +260,7 @@ public class UILibraryMonsterNormal : UILibraryMonsterTab
         foreach (int monID in up.MonsterKillCountDic.Keys)
         {
             // 몬스터 타입만 필터
-            if (monID > 2000)
+            if (monID > allowMaxID)
             {
                 continue;
             }

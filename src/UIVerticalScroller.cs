@@ -23,8 +23,8 @@ public class UIVerticalScroller : MonoBehaviour
 	private float elpasedHoldTime;
 
 	/// <summary>
-	/// Turning this off disables the collider, so OnMouse events stop reaching this object until it
-	/// is allowed again.
+	/// Turning this off ends a touch in progress and disables the collider, so OnMouse events stop
+	/// reaching this object until it is allowed again.
 	/// </summary>
 	public bool IsAllowed
 	{
@@ -38,7 +38,10 @@ public class UIVerticalScroller : MonoBehaviour
 			if(isAllowed)
 				SelfCollider.enabled = true;
 			else
+			{
 				SelfCollider.enabled = false;
+				OnMouseUp();
+			}
 		}
 	}
 
@@ -137,12 +140,12 @@ public class UIVerticalScroller : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Also called from OnMouseDrag to cancel a touch that moved too far; the isTouchedMe guard
-	/// makes repeated calls harmless.
+	/// Also called from OnMouseDrag to cancel a touch that moved too far, and when scrolling is
+	/// turned off; the isTouchedMe guard makes repeated calls harmless.
 	/// </summary>
 	void OnMouseUp()
 	{
-		if(!isAllowed || !isTouchedMe)
+		if(!isTouchedMe)
 			return;
 
 		isTouchedMe = false;
