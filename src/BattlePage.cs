@@ -822,7 +822,7 @@ public class BattlePage : App.Page
 					this.App.FadeInWindow(gui.gameObject, 16f, true).Subscribe(_ =>
 					{
 						this.App.BackKeyExecute.Push(
-							this.bind.GameOverUI.GameOverButton.onClick.Invoke
+							gui.ExitButton.onClick.Invoke
 						);
 
 						checkObj.Dispose();

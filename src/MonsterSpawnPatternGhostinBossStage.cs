@@ -11,9 +11,9 @@ public class MonsterSpawnPatternGhostInBossStage : MonsterSpawnPattern
 	// 보스전 유령 스폰
 	public override void EnterAction()
 	{
-		// Reseeds Unity's global random generator from the clock, which changes the sequence for
-		// every later Random call in the game.
-		UnityEngine.Random.InitState((int)System.DateTime.Now.Ticks);
+		// Reseeds Unity's global random generator from its own sequence, so ghosts spawned in one
+		// clock tick still land apart and later Random calls follow from the game's own seed.
+		UnityEngine.Random.InitState(UnityEngine.Random.Range(int.MinValue, int.MaxValue));
 
 		var startRandRate = UnityEngine.Random.value;
 		var endPosition_X = 0f;

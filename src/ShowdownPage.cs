@@ -88,8 +88,8 @@ public class ShowdownPage : BattlePage
 
             App.FadeInWindow(gui.gameObject, 16).Subscribe(a =>
             {
-                // The back key does the same as the game over button.
-                App.BackKeyExecute.Push(bind.GameOverUI.GameOverButton.onClick.Invoke);
+                // The back key does the same as the exit button.
+                App.BackKeyExecute.Push(gui.ExitButton.onClick.Invoke);
 
                 checkObj.Dispose();
 
@@ -230,11 +230,11 @@ public class ShowdownPage : BattlePage
 
             bind.ShowdownCompleteUI.CountdownTxt.text = Timer.ToString("#0");
 
-            // The game over button is turned off in the last half second, so a late tap cannot
+            // The exit button is turned off in the last half second, so a late tap cannot
             // start a second trip to the lobby.
             if (Timer < 0.5f)
             {
-                bind.GameOverUI.GameOverButton.enabled = false;
+                bind.ShowdownCompleteUI.ExitButton.enabled = false;
             }
         }
 

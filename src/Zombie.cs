@@ -240,7 +240,7 @@ public class Zombie : Pawn
 
             // The pool gets one FX per possible hit: base attack count, plus the count bonus from
             // the trait, plus the battle bonus. Example: 3 + 1 + 2 gives 6 nodes. getTraitFX pops
-            // and never pushes back, so a unit cannot show more trait effects than this.
+            // and each FX is pushed back when it finishes, so hits that cost no charge reuse them.
             int firmColdedAtkCount = Mathf.RoundToInt(App.Instance.GameData.BattleStatusDic[eBattleStatus.AtkCount]);
             int firmAtkCount = traitAtkCount;
             int poolNodes = attackCount + firmAtkCount + firmColdedAtkCount;
@@ -458,6 +458,10 @@ public class Zombie : Pawn
     #region ▶ Traits
     ZombieTraitAffect getTraitFX()
     {
+        // The last FX in the pool is copied before it goes out, so hits that come faster than the
+        // FX finish never find the pool empty.
+        if (TraitFXPool.Count == 1)
+            TraitFXPool.Push(Instantiate(TraitFXPool.Peek(), TraitFXPool.Peek().transform.parent));
         return TraitFXPool.Pop();
     }
 
@@ -467,7 +471,7 @@ public class Zombie : Pawn
         {
             ZombieTraitAffect affect = getTraitFX();
             affect.transform.position = hitPos;
-            affect.Play(traitAffectHitSplashEvent(hitPos), () => { });
+            affect.Play(traitAffectHitSplashEvent(hitPos), () => { TraitFXPool.Push(affect); });
             App.Instance.Sound.Fx.Play(eSFXType.Battle, "Battle_Trait_Splash", 0, false);
         }
     }
@@ -504,7 +508,7 @@ public class Zombie : Pawn
         {
             ZombieTraitAffect affect = getTraitFX();
             affect.transform.position = hitPos;
-            affect.Play(traitAffectHitCrossSplashEvent(hitPos), () => { });
+            affect.Play(traitAffectHitCrossSplashEvent(hitPos), () => { TraitFXPool.Push(affect); });
             App.Instance.Sound.Fx.Play(eSFXType.Battle, "Battle_Trait_CrossSplash", 0, false);
         }
     }
@@ -580,7 +584,7 @@ public class Zombie : Pawn
         {
             ZombieTraitAffect affect = getTraitFX();
             affect.transform.position = hitPos;
-            affect.Play();
+            affect.Play(null, () => { TraitFXPool.Push(affect); });
             lastCrashedMonster.InstantDeath(true);
             App.Instance.Sound.Fx.Play(eSFXType.Battle, "Battle_Trait_InstantDeath", 0, false);
         }
@@ -592,13 +596,14 @@ public class Zombie : Pawn
         {
             ZombieTraitAffect affect = getTraitFX();
             // The FX is parented to the target so it follows the monster. The finish callback
-            // reads lastCrashedMonster when it runs, which may by then be a different monster than
-            // the one infected.
+            // keeps the infected monster, since lastCrashedMonster may have changed by then.
+            Monster infected = lastCrashedMonster;
             affect.transform.SetParent(lastCrashedMonster.transform);
             affect.transform.localPosition = Vector3.zero;
             affect.Play(traitAffectDotDamageEvent(hitPos), () =>
             {
-                CommonResources.DelActiveDotDamage(lastCrashedMonster);
+                CommonResources.DelActiveDotDamage(infected);
+                TraitFXPool.Push(affect);
             });
             App.Instance.Sound.Fx.Play(eSFXType.Battle, "Battle_Trait_DotDamage", 0, false);
         }

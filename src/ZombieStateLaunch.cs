@@ -35,6 +35,8 @@ public class ZombieStateLaunch : FSMState
 		zom.Rb.velocity = zom.FaceDir * shootForce;
 
 
+		// A new launch starts without the homing of the last one.
+		deriveAction = () => { };
 		var deriveChance = App.Instance.GameData.BattleStatusDic[eBattleStatus.DeriveChance];
 		// With probability DeriveChance the launch homes in on a random monster and uses the
 		// homing rocket effect.

@@ -37,14 +37,14 @@ public class ZombieStateLobby_Create : FSMState
 
 	public override void Enter ()
 	{
-		// Drawn above others while rolling; the +2 is undone only when the zombie rises above
-		// allowPickHeight during the roll.
+		// Drawn above others while rolling; the +2 is undone when the zombie rises above
+		// allowPickHeight during the roll, or at the wake up if it never did.
 		zom.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder += 2;
 
-		// targetPos is a field and is not reset, so entering this state again on the same instance
-		// adds a new offset to the previous one.
-		targetPos.x += (Random.value - 0.5f) * 2f * targetRange;
-		targetPos.y += (Random.value - 0.5f) * 2f * targetRange;
+		// Each entry offsets the base targetPos afresh.
+		Vector3 target = targetPos;
+		target.x += (Random.value - 0.5f) * 2f * targetRange;
+		target.y += (Random.value - 0.5f) * 2f * targetRange;
 
 		//생성 위치 지정
 		Vector3 initPos = App.Instance.NewbieStartTransform.position;
@@ -53,7 +53,7 @@ public class ZombieStateLobby_Create : FSMState
 		zom.transform.position = initPos;
 
 		//초기 방향 지정
-		moveDir = (targetPos - initPos).normalized;
+		moveDir = (target - initPos).normalized;
 		zom.SetFaceDir( new Vector3((Random.value-0.5f) * 0.7f, -1f, 0f).normalized );
 
 		//초기 밀려나는 값 지정
@@ -116,6 +116,8 @@ public class ZombieStateLobby_Create : FSMState
 			moveForce = 0f;
 			zom.transform.rotation = Quaternion.Euler( 0f, 0f, 0f );
 			owner.Animator.Play( "WakeUp" );
+			if(!zom.ZomCollider.enabled)
+				zom.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder -= 2;
 			zom.ZomCollider.enabled = true;
 
 			// The subscription removes itself once the WakeUp animation finishes, so the switch to

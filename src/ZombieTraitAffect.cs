@@ -7,11 +7,6 @@ public class ZombieTraitAffect : MonoBehaviour
 {
     [SerializeField] private float duration = 0.5f;
 
-    public void Play()
-    {
-        Play(null, () => { });
-    }
-
     public void Play(IEnumerator affectRoutine, Action onFinish)
     {
         gameObject.SetActive(true);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -115,6 +116,24 @@ public class BattleTests
         Assert.Equal(0, z.RemainAttCount);
     }
 
+    [Fact] // rule: hits on monsters six grades down cost no charge, and each still plays its trait
+    public void TraitPlaysOnEveryHitThatCostsNoCharge()
+    {
+        GameHost.ToLobby();
+        up.ZombieList.Add(new ZombieLobbyData(110, 9110));
+        up.ZombieLevelDic[110] = 100;
+        up.ZombieTraitDic[110] = eTraitType.Death;
+        app.GameData.TraitDic[eTraitType.Death].LevelFactor[1] = 100f; // every hit
+        up.MaxClearedStage = 5; // eight of monster 1001
+        start();
+        var errors = new List<string>();
+        Application.logMessageReceived += (msg, trace, type) => { if (type == LogType.Exception) errors.Add(msg); };
+        var z = launch();
+        Assert.True(GameHost.WaitFor(() => page.StageCount == 6, 60f), "stage 5 never cleared");
+        Assert.Equal(z.AttackCount, z.RemainAttCount);
+        Assert.Empty(errors);
+    }
+
     [Fact] // J37: monsters spawn in the upper half of the fence, then walk about
     public void MonstersSpawnInTheUpperFenceAndWalk()
     {
@@ -210,6 +229,7 @@ public class BattleTests
     {
         var dir = GameHost.NewDataDir();
         toBattle(1, 4, dir);
+        up.Gem.Value = 10;
         long gold0 = up.Gold.Value, gem0 = up.Gem.Value;
         long bonus;
         CommonResources.AddPopupGold(100000, out bonus);
