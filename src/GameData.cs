@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 using System;
+using System.Globalization;
 using Encryption;
 using UnityEngine.UI;
 
@@ -264,7 +265,7 @@ public class GameData {
 			} else {
 				MaxBossStage = stage;
 			}
-			db.StageSpeed = float.Parse(values[1]);
+			db.StageSpeed = float.Parse(values[1], CultureInfo.InvariantCulture);
 			db.MonsterList = new List<int>();
 			// Monster ids come from columns 2 to 31, so a stage holds at most 30 monsters. Ids of
 			// zero or below are empty slots and are skipped.
@@ -284,7 +285,7 @@ public class GameData {
 			StageInfoLevelDB db = new StageInfoLevelDB();
 			string[] values = lineDatas[i];
 			int stage = int.Parse(values[0]);
-			db.StageSpeed = float.Parse(values[1]);
+			db.StageSpeed = float.Parse(values[1], CultureInfo.InvariantCulture);
 			db.MonsterList = new List<int>();
 			// Same column limit as stages, but showdown ids are not checked for order or gaps.
 			for (int j=2; j<values.Length; j++) {
@@ -308,9 +309,9 @@ public class GameData {
 			string[] values = lineDatas[i];
 			int zID             = Convert.ToInt32(values[0]);
 			db.NameID           = Convert.ToInt32(values[1]);
-			db.MoveSpeed        = Convert.ToSingle(values[2]);
-			db.BaseAttackPower  = Convert.ToSingle(values[3]);
-			db.AttackPowerPerLv = Convert.ToSingle(values[4]);
+			db.MoveSpeed        = Convert.ToSingle(values[2], CultureInfo.InvariantCulture);
+			db.BaseAttackPower  = Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
+			db.AttackPowerPerLv = Convert.ToSingle(values[4], CultureInfo.InvariantCulture);
 			db.MoneySeedCost    = Convert.ToInt64(values[5]);
 			db.CompositeCost    = Convert.ToInt64(values[6]);
 			db.Dispatch1mReward = Convert.ToInt32(values[7]);
@@ -343,8 +344,8 @@ public class GameData {
 			string[] values = lineDatas[i];
 			int mID					= Convert.ToInt32(values[0]);
 			db.NameID               = Convert.ToInt32(values[1]);
-			db.MaxHP                = Convert.ToSingle(values[2]);
-			db.MaxShield            = Convert.ToSingle(values[3]);
+			db.MaxHP                = Convert.ToSingle(values[2], CultureInfo.InvariantCulture);
+			db.MaxShield            = Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
             db.Reward				= Convert.ToInt64(values[4]);
             db.GemReward			= Convert.ToInt32(values[5]);
             db.LibKillReward		= Convert.ToInt64(values[6]);
@@ -366,10 +367,10 @@ public class GameData {
 			BattleFactorDB db = new BattleFactorDB();
 			string[] values = lineDatas[i];
 			int id					= Convert.ToInt32(values[0]);
-			db.AddAttackPowerRatio	= Convert.ToSingle(values[1]);
-			db.CriticalChance		= Convert.ToSingle(values[2]);
-			db.CriticalRatio		= Convert.ToSingle(values[3]);
-            db.AddMoney				= Convert.ToSingle(values[4]);
+			db.AddAttackPowerRatio	= Convert.ToSingle(values[1], CultureInfo.InvariantCulture);
+			db.CriticalChance		= Convert.ToSingle(values[2], CultureInfo.InvariantCulture);
+			db.CriticalRatio		= Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
+            db.AddMoney				= Convert.ToSingle(values[4], CultureInfo.InvariantCulture);
             db.Cost					= Convert.ToInt64(values[5]);
 			BattleFactorDic.Add(id, db);
 		}
@@ -380,10 +381,10 @@ public class GameData {
 			BattleFactorGemDB db = new BattleFactorGemDB();
 			string[] values = lineDatas[i];
 			int id					= Convert.ToInt32(values[0]);
-			db.AddAttackPowerRatio	= Convert.ToSingle(values[1]);
-			db.CriticalChance		= Convert.ToSingle(values[2]);
-			db.CriticalRatio		= Convert.ToSingle(values[3]);
-            db.AddMoney				= Convert.ToSingle(values[4]);
+			db.AddAttackPowerRatio	= Convert.ToSingle(values[1], CultureInfo.InvariantCulture);
+			db.CriticalChance		= Convert.ToSingle(values[2], CultureInfo.InvariantCulture);
+			db.CriticalRatio		= Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
+            db.AddMoney				= Convert.ToSingle(values[4], CultureInfo.InvariantCulture);
             db.GemCost				= Convert.ToInt32(values[5]);
             BattleFactorGemDic.Add(id, db);
 		}
@@ -394,7 +395,7 @@ public class GameData {
 			AutoAttackTimeDB db = new AutoAttackTimeDB();
 			string[] values = lineDatas[i];
 			int id					= Convert.ToInt32(values[0]);
-			db.ReduceRatio			= Convert.ToSingle(values[1]);
+			db.ReduceRatio			= Convert.ToSingle(values[1], CultureInfo.InvariantCulture);
             db.GemCost				= Convert.ToInt32(values[2]);
             AutoAttackTimeDic.Add(id, db);
 		}
@@ -407,7 +408,7 @@ public class GameData {
 			int id									= Convert.ToInt32(values[0]);
 			db.MaxStackCount						= Convert.ToInt32(values[1]);
 			db.MSCGemCost							= Convert.ToInt32(values[2]);
-			db.ReduceProductTime					= Convert.ToSingle(values[3]);
+			db.ReduceProductTime					= Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
 			db.RPTGemCost							= Convert.ToInt32(values[4]);
 			ProductDic.Add(id, db);
 		}
@@ -418,8 +419,8 @@ public class GameData {
 			ProductAutoDB db = new ProductAutoDB();
 			string[] values						= lineDatas[i];
 			int id								= Convert.ToInt32(values[0]);
-			db.AutoCompositeTime				= Convert.ToSingle(values[1]);
-			db.AutoProductTime					= Convert.ToSingle(values[2]);
+			db.AutoCompositeTime				= Convert.ToSingle(values[1], CultureInfo.InvariantCulture);
+			db.AutoProductTime					= Convert.ToSingle(values[2], CultureInfo.InvariantCulture);
 			db.GemCost							= Convert.ToInt32(values[3]);
 			ProductAutoDic.Add(id, db);
 		}
@@ -452,7 +453,7 @@ public class GameData {
 			UpgradeChanceDB db = new UpgradeChanceDB();
 			string[] values							= lineDatas[i];
 			int id									= Convert.ToInt32(values[0]);
-			db.UpgradeChance						= Convert.ToSingle(values[1]);
+			db.UpgradeChance						= Convert.ToSingle(values[1], CultureInfo.InvariantCulture);
 			db.GemCost								= Convert.ToInt32(values[2]);
 			UpgradeChanceDic.Add(id, db);
 		}
@@ -474,7 +475,7 @@ public class GameData {
 			AccountDB db = new AccountDB();
 			string[] values							= lineDatas[i];
 			int id									= Convert.ToInt32(values[0]);
-			db.EXP									= Convert.ToDouble(values[1]);
+			db.EXP									= Convert.ToDouble(values[1], CultureInfo.InvariantCulture);
 			db.Gold = Convert.ToInt64 (values[2]);
 			db.Gem									= Convert.ToInt32(values[3]);
 			AccountDic.Add(id, db);
@@ -524,16 +525,16 @@ public class GameData {
 				int level					= Convert.ToInt32(values[0]);
 				costDb.GemCost			= Convert.ToInt32(values[1]);
 				TraitGemCostDic.Add (level, costDb);
-				TraitDic[eTraitType.AddAttCount].LevelFactor.Add(Convert.ToSingle(values[2]));
-				TraitDic[eTraitType.Faster].LevelFactor.Add(Convert.ToSingle(values[3]));
-				TraitDic[eTraitType.Splash].LevelFactor.Add(Convert.ToSingle(values[4]));
-				TraitDic[eTraitType.CrossSplash].LevelFactor.Add(Convert.ToSingle(values[5]));
-				TraitDic[eTraitType.Death].LevelFactor.Add(Convert.ToSingle(values[6]));
-				TraitDic[eTraitType.AddAttPower].LevelFactor.Add(Convert.ToSingle(values[7]));
-				TraitDic[eTraitType.DotDamage].LevelFactor.Add(Convert.ToSingle(values[8]));
-				TraitDic[eTraitType.ExploDeath].LevelFactor.Add(Convert.ToSingle(values[9]));
-				TraitDic[eTraitType.AddCriChance].LevelFactor.Add(Convert.ToSingle(values[10]));
-				TraitDic[eTraitType.AddCriPower].LevelFactor.Add(Convert.ToSingle(values[11]));
+				TraitDic[eTraitType.AddAttCount].LevelFactor.Add(Convert.ToSingle(values[2], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.Faster].LevelFactor.Add(Convert.ToSingle(values[3], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.Splash].LevelFactor.Add(Convert.ToSingle(values[4], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.CrossSplash].LevelFactor.Add(Convert.ToSingle(values[5], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.Death].LevelFactor.Add(Convert.ToSingle(values[6], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.AddAttPower].LevelFactor.Add(Convert.ToSingle(values[7], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.DotDamage].LevelFactor.Add(Convert.ToSingle(values[8], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.ExploDeath].LevelFactor.Add(Convert.ToSingle(values[9], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.AddCriChance].LevelFactor.Add(Convert.ToSingle(values[10], CultureInfo.InvariantCulture));
+				TraitDic[eTraitType.AddCriPower].LevelFactor.Add(Convert.ToSingle(values[11], CultureInfo.InvariantCulture));
 			} else { // 생성 확률 관련
 				TraitDic[eTraitType.AddAttCount].PickChance		= Convert.ToInt32(values[2]);
 				TraitDic[eTraitType.Faster].PickChance			= Convert.ToInt32(values[3]);
@@ -564,7 +565,7 @@ public class GameData {
 				InventionLvDB levelDB = new InventionLvDB();
 				string[] values = lineDatas[j];
 				int level = Convert.ToInt32(values[0]);
-				levelDB.Factor = Convert.ToSingle(values[i]);
+				levelDB.Factor = Convert.ToSingle(values[i], CultureInfo.InvariantCulture);
 				db.Value.Add(level, levelDB);
 			}
 			InventionDic[(eInvention)key] = db;

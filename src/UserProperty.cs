@@ -390,7 +390,8 @@ public class UserProperty
     /// Cloud entries hold encrypted text. Version is decrypted first because it fills hashDic,
     /// which the other files are checked against. The entries are then replaced in place by their
     /// plain JSON, and SaveAllData below re-encrypts them through setSaveData before they can be
-    /// sent again. Other load types leave the profile untouched.
+    /// sent again. An entry that fails its decryption or hash check gives FileError. Other load
+    /// types leave the profile untouched.
     /// </summary>
     private LoadType LoadAllUserDataCloud()
     {
@@ -398,16 +399,18 @@ public class UserProperty
         
         if (loadType == LoadType.Player)
         {
-            // The collections must be reset here because LoadZombieData appends to ZombieList.
-            InitializeUserProperty();
-
             foreach (eFile file in Enum.GetValues(typeof(eFile)))
             {
                 if (file == eFile.Version)
                     continue;
 
                 dataForCloudDic[file.ToString()] = getDecryptData(file, dataForCloudDic[file.ToString()]);
+                if (dataForCloudDic[file.ToString()] == null)
+                    return LoadType.FileError;
             }
+
+            // The collections must be reset here because LoadZombieData appends to ZombieList.
+            InitializeUserProperty();
 
             LoadZombieData(dataForCloudDic[eFile.Lobby.ToString()]);
             LoadZombieFirmData(dataForCloudDic[eFile.GroupInfo.ToString()]);
@@ -832,8 +835,8 @@ public class UserProperty
     {
         if (string.IsNullOrEmpty(loadedData))
         {
-            this.Gold.Value = 999999999;
-            this.Gem.Value = 117440511;
+            this.Gold.Value = 0;
+            this.Gem.Value = 0;
             return;
         }
 
@@ -1915,7 +1918,7 @@ public class UserProperty
             UIWindowForCloud window = app.SelectDataWindow;
             window.ServerInfo.text = string.Format(app.Lang.Word(90091041), dataForCloudDic["Device"], DateTime.Parse(dataForCloudDic["DateTime"]), dataForCloudDic["Level"]);
             window.ServerGold.text = string.Format("{0:#,##0}", Convert.ToInt64(dataForCloudDic["Gold"]));
-            window.ServerCandy.text = string.Format("{0:#,##0}", Convert.ToInt32(dataForCloudDic["Candy"]));
+            window.ServerCandy.text = string.Format("{0:#,##0}", Convert.ToInt64(dataForCloudDic["Candy"]));
 
             window.LocalInfo.text = string.Format(app.Lang.Word(90091041), PhoneInfo.Model, LastSavedTime, AccountLevel);
             window.LocalGold.text = string.Format("{0:#,##0}", Gold.Value);

@@ -41,6 +41,8 @@ public class LobbyTests
         Assert.Equal(eScene.Title, app.CurrentScene);
         Assert.True(app.UserProperty.IsLoadProcessFinished);
         Assert.Equal(eErrorTime.Passed, app.TimeErrorCode);
+        Assert.Equal(0, app.UserProperty.Gold.Value); // a new player starts with nothing
+        Assert.Equal(0, app.UserProperty.Gem.Value);
     }
 
     [Fact] // J3
@@ -162,6 +164,7 @@ public class LobbyTests
     {
         var app = lobby(zombies(101, 101));
         var up = app.UserProperty;
+        up.Gold.Value = 1000;
         long made = up.ZombieMakeCountDic[102], count = up.CompositeCount;
         var zs = inRow();
         Vector3 target = zs[1].transform.position;
@@ -250,6 +253,7 @@ public class LobbyTests
     {
         var app = lobby(zombies(101, 102, 101));
         var up = app.UserProperty;
+        up.Gold.Value = 1000;
         up.AutoCompositeTimer = app.GameData.AutoCompositeTime - 0.5f;
         StandIn.Click("AutoCompositeBttn");
         StandIn.Wait(1f);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Encryption;
@@ -161,6 +162,17 @@ public class SaveTests
 
         // a remove-ads buyer's store vouches for the save; the stand-in cloud then fails to clear
         app.InAppMgr.SetRemoveAdsPurchaseForTest();
+
+        // a cloud file that fails its hash check is refused, and the profile stays as it is
+        var damaged = (Dictionary<string, object>)Json.Deserialize(cloud);
+        damaged["Lobby"] = "damaged";
+        up.LoadUserPropertyFromCloud(Json.Serialize(damaged));
+        StandIn.Wait(1);
+        StandIn.Click("SelectServer");
+        Assert.Equal(app.Lang.Word(90091020), popup.Title.text);
+        Assert.Equal(gold + 1000, up.Gold.Value);
+        StandIn.Click("LButton");
+
         up.LoadUserPropertyFromCloud(cloud);
         StandIn.Wait(1);
         StandIn.Click("SelectServer");

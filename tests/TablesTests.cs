@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Encryption;
 using UnityEngine;
@@ -55,6 +56,17 @@ public class TablesTests
         var data = app.GameData;
         Assert.True(new GameData().ParseTables());
         Assert.Equal(900, data.MaxNormalStage);
+
+        // a phone whose numbers use a decimal comma reads the tables' decimal points the same
+        var culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        var commaData = new GameData();
+        try { Assert.True(commaData.ParseTables()); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(3.02f, commaData.ZombieDic[102].MoveSpeed);
         Assert.Equal(150, data.MaxZombieID);
         foreach (var z in data.ZombieDic.Values) Assert.NotNull(z.Prefab);
         foreach (var m in data.MonsterDic.Values) Assert.NotNull(m.Prefab);
