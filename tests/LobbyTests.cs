@@ -314,4 +314,18 @@ public class LobbyTests
         Assert.Equal(new[] { 101, 101 }, savedIDs);
         Assert.Equal(2, lobbyZombies.Length);
     }
+
+    [Fact]
+    public void DeadlyMachineLevelStopsAtTheLastDMUpgradeRow()
+    {
+        GameHost.ToLobby();
+        var app = GameHost.App;
+        int last = app.GameData.DMUpgradeDic.Keys.Max();
+        // A ProductFactor table longer than DMUpgrade must not let the level pass DMUpgrade's end.
+        app.GameData.ProductDic[last + 1] = app.GameData.ProductDic[last];
+        app.UserProperty.ProductLevelDic[eProductFirmType.DeadlyMachineUpgrade] = last;
+
+        Assert.False(app.LevelUpDeadlyMachineGrade());
+        Assert.InRange(app.GameData.NewbieID, 101, app.GameData.DMUpgradeDic[last].NewbieID);
+    }
 }

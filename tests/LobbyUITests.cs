@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -176,5 +177,18 @@ public class LobbyUITests
         Assert.True(up.AllowADBanner);
         app.RestoreRemoveAD("removeads");
         Assert.False(up.AllowADBanner);
+    }
+
+    [Fact]
+    public void AnimTriggerWithoutTextRemovesItselfQuietly()
+    {
+        GameHost.Boot();
+        var errors = new List<string>();
+        Application.logMessageReceived += (msg, trace, type) => { if (type == LogType.Exception) errors.Add(msg); };
+        var trigger = new GameObject("trigger").AddComponent<AnimTriggerWhenStateChanged>();
+        StandIn.Step(2);
+
+        Assert.Empty(errors);
+        Assert.True(trigger == null);
     }
 }

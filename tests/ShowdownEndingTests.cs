@@ -102,7 +102,7 @@ public class ShowdownEndingTests
         Assert.Equal(11, app.GameData.RequestStartShowdownStage);
     }
 
-    [Fact] // and slip d7: the ending saves the run's rewards
+    [Fact] // the ending saves the run's rewards
     public void FirstKillOfBoss2010OnStage900SavesTheRunOpensEndingThenLobby()
     {
         var dir = GameHost.NewDataDir();
