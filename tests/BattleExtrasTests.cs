@@ -54,7 +54,7 @@ public class BattleExtrasTests
         return page.currentZombies.Count(z => z.CurrentState == ePawnState.Spawn);
     }
 
-    [Fact] // J39, and the showdown window it opens
+    [Fact]
     public void BossStageAfterFiftyAlertsClearsRecordsAndOpensShowdown()
     {
         var page = toBattle(50, 1, () => Assert.Null(StandIn.Find("ShowdownBttn")));
@@ -85,7 +85,7 @@ public class BattleExtrasTests
         Assert.NotNull(StandIn.Find("ShowdownWindow"));
     }
 
-    // rule: the boss comes after a milestone stage at or past the record, or while that boss was never killed
+    // the boss comes after a milestone stage at or past the record, or while that boss was never killed
     [Theory]
     [InlineData(101, 1, false, true)]
     [InlineData(101, 1, true, false)]
@@ -100,7 +100,7 @@ public class BattleExtrasTests
         Assert.Equal(boss, CommonResources.CurrentMonsters.Any(m => m.MonsterID == 2002));
     }
 
-    [Theory] // J38 and rule: each box does what BattlePage says
+    [Theory] // each box does what BattlePage says
     [InlineData(eStageBonus.GodofGold)]
     [InlineData(eStageBonus.Gold)]
     [InlineData(eStageBonus.Candy)]
@@ -153,7 +153,7 @@ public class BattleExtrasTests
         }
     }
 
-    [Fact] // rule: a monster box tapped after the stage is won flies off unused
+    [Fact] // a monster box tapped after the stage is won flies off unused
     public void MonsterBoxTappedAfterClearFliesAway()
     {
         toBattle(3, 1, () => onlyBox(eStageBonus.MonsterStop));
@@ -172,7 +172,7 @@ public class BattleExtrasTests
         public override double NextDouble() { return 0.01; }
     }
 
-    [Fact] // J40
+    [Fact]
     public void BossJoRoamsSwallowsTapsAndDiesForGold()
     {
         var rng = typeof(UnityEngine.Random).GetField("rng", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
@@ -195,7 +195,7 @@ public class BattleExtrasTests
         Assert.Equal(eStageState.Watch, state);
     }
 
-    [Fact] // J35
+    [Fact]
     public void AutoAttackLaunchesEveryFiveSecondsAndPauses()
     {
         var page = toBattle(1, 7);
@@ -210,7 +210,7 @@ public class BattleExtrasTests
         Assert.Equal(gauge, StandIn.Find("Gauge").GetComponent<Slider>().value);
     }
 
-    [Fact] // rule: auto-attack is locked below account level 7
+    [Fact] // auto-attack is locked below account level 7
     public void AutoAttackLockedBelowLevelSeven()
     {
         var page = toBattle(1, 6);
@@ -220,7 +220,7 @@ public class BattleExtrasTests
         Assert.Equal(zombies, ready(page));
     }
 
-    [Fact] // J43 (the bonus-box sliders: J38)
+    [Fact] // the bonus-box sliders are checked in BonusBoxAppliesItsEffect
     public void AdBuffSliderShowsRemainingTimeAndHidesWhenOver()
     {
         toBattle(1, 1, () => up.CoolTimeDic[eCoolTime.ADAttBuff] = app.CurrentTime + TimeSpan.FromMinutes(5));
@@ -231,7 +231,7 @@ public class BattleExtrasTests
         Assert.Null(StandIn.Find("BuffAtkSlider"));
     }
 
-    [Fact] // J44
+    [Fact]
     public void PoolsGrowCapDamageFXAndTakeItemsBack()
     {
         toBattle(1);

@@ -45,7 +45,7 @@ public class BattleTests
         return z;
     }
 
-    [Fact] // J33, J41: the way through, from the lobby to a cleared stage and back with the rewards saved
+    [Fact] // the way through, from the lobby to a cleared stage and back with the rewards saved
     public void LaunchedZombiesClearTheStageAndExitSavesTheRewards()
     {
         var dir = GameHost.NewDataDir();
@@ -75,7 +75,7 @@ public class BattleTests
         Assert.Equal(2, up.MaxClearedStage);
     }
 
-    [Fact] // J34: a tap launches the zombie under the finger, never one already out; the rear row moves up
+    [Fact] // a tap launches the zombie under the finger, never one already out; the rear row moves up
     public void TapLaunchesTheZombieOnceAndTheQueueMovesUp()
     {
         GameHost.ToLobby();
@@ -103,7 +103,7 @@ public class BattleTests
         Assert.Equal(2, launched);
     }
 
-    [Fact] // J36: a hit takes HP off the monster and uses a charge; the last charge ends the zombie
+    [Fact] // a hit takes HP off the monster and uses a charge; the last charge ends the zombie
     public void HitsUseChargesUntilTheZombieDies()
     {
         toBattle(1);
@@ -116,7 +116,7 @@ public class BattleTests
         Assert.Equal(0, z.RemainAttCount);
     }
 
-    [Fact] // rule: hits on monsters six grades down cost no charge, and each still plays its trait
+    [Fact] // hits on monsters six grades down cost no charge, and each still plays its trait
     public void TraitPlaysOnEveryHitThatCostsNoCharge()
     {
         GameHost.ToLobby();
@@ -134,7 +134,7 @@ public class BattleTests
         Assert.Empty(errors);
     }
 
-    [Fact] // J37: monsters spawn in the upper half of the fence, then walk about
+    [Fact] // monsters spawn in the upper half of the fence, then walk about
     public void MonstersSpawnInTheUpperFenceAndWalk()
     {
         toBattle(1);
@@ -149,7 +149,7 @@ public class BattleTests
         Assert.Contains(mons, m => m.transform.position != start[mons.IndexOf(m)]);
     }
 
-    [Fact] // rule: a dead monster pays its gold (and the death candy) once, however often it is hit
+    [Fact] // a dead monster pays its gold (and the death candy) once, however often it is hit
     public void KillPaysGoldAndCandyOnce()
     {
         toBattle(1);
@@ -169,7 +169,7 @@ public class BattleTests
         Assert.Equal(app.Lang.Gold(gold), StandIn.Find("GoldText").GetComponent<UnityEngine.UI.Text>().text);
     }
 
-    [Fact] // rule: game over only once no zombie is left to launch and monsters remain; back key leaves, rewards once
+    [Fact] // game over only once no zombie is left to launch and monsters remain; back key leaves, rewards once
     public void GameOverOnlyWhenNoZombieIsLeft()
     {
         toBattle(2);
@@ -188,7 +188,7 @@ public class BattleTests
         Assert.Equal(gold0 + earned, up.Gold.Value);
     }
 
-    [Fact] // rule: the last zombie falling with the last monster clears the stage, no game over
+    [Fact] // the last zombie falling with the last monster clears the stage, no game over
     public void LastZombieDyingWithLastMonsterClearsTheStage()
     {
         toBattle(1);
@@ -198,7 +198,7 @@ public class BattleTests
         Assert.False(shown("GameOverUI"));
     }
 
-    [Fact] // J41: the exit popup (button, back key, app pause) holds the battle; No resumes it
+    [Fact] // the exit popup (button, back key, app pause) holds the battle; No resumes it
     public void ExitPopupNoResumesTheBattle()
     {
         toBattle(2);
@@ -224,7 +224,7 @@ public class BattleTests
         Assert.IsType<BattlePage>(app.CurrentPage);
     }
 
-    [Fact] // J42: game over popup, the candy offer for +30 % gold, the countdown back to the lobby
+    [Fact] // game over popup, the candy offer for +30 % gold, the countdown back to the lobby
     public void GameOverCandyOfferAndCountdownCreditTheRun()
     {
         var dir = GameHost.NewDataDir();

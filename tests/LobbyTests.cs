@@ -45,7 +45,7 @@ public class LobbyTests
         Assert.Equal(0, app.UserProperty.Gem.Value);
     }
 
-    [Fact] // J3
+    [Fact]
     public void ConsentGateAsksAKoreanDeviceAndAnEUCountryButNotTheUS()
     {
         var language = StandIn.SystemLanguage;
@@ -86,7 +86,7 @@ public class LobbyTests
     [Fact]
     public void LobbyShowsSavedZombiesStrolling()
     {
-        var app = lobby(zombies(101, 101, 102));
+        lobby(zombies(101, 101, 102));
         var zs = lobbyZombies;
         Assert.Equal(new[] { 101, 101, 102 }, zs.Select(z => z.ZombieID));
         Assert.Equal("3", StandIn.Find("CurrentZomCountText").GetComponent<UnityEngine.UI.Text>().text);
