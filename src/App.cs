@@ -81,7 +81,7 @@ public partial class App : MonoBehaviour
 #endif
         int calcHeight = CalculateBannerHeight();
         float wanttoHeight = ((float)calcHeight) / current_screenHeight;
-        float calcOffset = ((float)refScale.y) * wanttoHeight;
+        float calcOffset = refScale.y * wanttoHeight;
 
         if (Application.isEditor == true)
         {
@@ -94,7 +94,7 @@ public partial class App : MonoBehaviour
                 wanttoHeight = 0.078125f;
             }
 
-            calcOffset = ((float)refScale.y) * wanttoHeight;
+            calcOffset = refScale.y * wanttoHeight;
         }
 
         guide.offsetMax = new Vector2(0f, -calcOffset);
@@ -584,9 +584,9 @@ public partial class App : MonoBehaviour
         {
             if (tutorial == null)
             {
-                UITutorial tutorialPrefab = GameObject.Instantiate(UIElements.Tutorial);
-                tutorialPrefab.transform.SetParent(transform);
-                tutorial = tutorialPrefab.GetComponent<UITutorial>();
+                UITutorial tutorialInstance = GameObject.Instantiate(UIElements.Tutorial);
+                tutorialInstance.transform.SetParent(transform);
+                tutorial = tutorialInstance.GetComponent<UITutorial>();
                 tutorial.Canvas.worldCamera = MainCamera;
             }
 
@@ -743,14 +743,14 @@ public partial class App : MonoBehaviour
         UserProperty.EXP += exp + addValue;
         UserProperty.StackedEXP += exp + addValue;
 
-        double expTrans = GameData.AccountDic[UserProperty.AccountLevel].EXP;
+        double levelUpExp = GameData.AccountDic[UserProperty.AccountLevel].EXP;
 
-        while (UserProperty.EXP >= expTrans)
+        while (UserProperty.EXP >= levelUpExp)
         {
             UserProperty.AccountLevel++;
-            UserProperty.EXP -= expTrans;
+            UserProperty.EXP -= levelUpExp;
 
-            expTrans = GameData.AccountDic[UserProperty.AccountLevel].EXP;
+            levelUpExp = GameData.AccountDic[UserProperty.AccountLevel].EXP;
 
             updateLvText(UserProperty.AccountLevel);
         }
@@ -784,31 +784,28 @@ public partial class App : MonoBehaviour
     public ZombieStatus GetZombieStatus(int zombieID)
     {
         int level = UserProperty.ZombieLevelDic[zombieID];
-        ZombieStatus zoms = GameData.GetZombieStatus(zombieID, level);
+        ZombieStatus status = GameData.GetZombieStatus(zombieID, level);
         eTraitType traitType = UserProperty.ZombieTraitDic[zombieID];
 
         if (traitType != eTraitType.None)
         {
-            zoms.TraitType = traitType;
+            status.TraitType = traitType;
             int traitLevel = (int)(level * 0.01);
             traitLevel = traitLevel > 10 ? 10 : traitLevel;
-            zoms.TraitFactor = GameData.TraitDic[traitType].LevelFactor[traitLevel];
+            status.TraitFactor = GameData.TraitDic[traitType].LevelFactor[traitLevel];
         }
 
-        return zoms;
+        return status;
     }
 
     public ZombieStatus GetNewbie()
     {
-        int zombieID = GameData.NewbieID;
-
-        return GetZombieStatus(zombieID);
+        return GetZombieStatus(GameData.NewbieID);
     }
 
     public void AddUserZombies(Zombie zom, ZombieStatus status)
     {
-        ZombieLobbyData data = UserProperty.AddZombie(status.ID);
-        status.LobbyData = data;
+        status.LobbyData = UserProperty.AddZombie(status.ID);
         zom.SetZombieStatus(status, eScene.Lobby);
         currentZombies.Add(zom);
 
@@ -1131,8 +1128,8 @@ public partial class App : MonoBehaviour
 
         for (int i = 0; i < lobbyData.Count; i++)
         {
-            int lv = lobbyData[i].ID;
-            ZombieStatus status = GetZombieStatus(lv);
+            int zombieID = lobbyData[i].ID;
+            ZombieStatus status = GetZombieStatus(zombieID);
             status.LobbyData = lobbyData[i];
             userZom.Add(status);
         }
@@ -1409,8 +1406,7 @@ public partial class App : MonoBehaviour
 
         if (result)
         {
-            eLang lang = PhoneInfo.Language;
-            ChangeLanguage(lang);
+            ChangeLanguage(PhoneInfo.Language);
             isCorrectTable = true;
         }
         else
@@ -1530,11 +1526,11 @@ public partial class App : MonoBehaviour
 
         if (UserProperty.PreventSleep)
         {
-            Screen.sleepTimeout = -1;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
         else
         {
-            Screen.sleepTimeout = -2;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }
     }
     #endregion
@@ -2023,8 +2019,7 @@ public partial class App : MonoBehaviour
                 confirm = string.Format(confirm, "거부");
             }
 
-            string splashText = date + confirm;
-            ShowSplash(splashText);
+            ShowSplash(date + confirm);
         }
     }
 
