@@ -789,11 +789,11 @@ public class UserProperty
             // A cooldown ending further ahead than the CoolTimeADBuff span is pulled in to now
             // plus that span. For example, 3 hours left with a 1-hour span becomes 1 hour left.
             // Dates before 2017 fall back to the default date.
-            TimeSpan prevCoolTime = this.CoolTimeDic[type] - app.CurrentTime;
-            TimeSpan remainCoolTime = app.GameData.CoolTimeADBuff[type];
-            if (prevCoolTime > remainCoolTime)
+            TimeSpan remainCoolTime = this.CoolTimeDic[type] - app.CurrentTime;
+            TimeSpan maxCoolTime = app.GameData.CoolTimeADBuff[type];
+            if (remainCoolTime > maxCoolTime)
             {
-                this.CoolTimeDic[type] = app.CurrentTime + remainCoolTime;
+                this.CoolTimeDic[type] = app.CurrentTime + maxCoolTime;
             }
             else
             {
@@ -917,7 +917,7 @@ public class UserProperty
         var libMonKillDic = (Dictionary<string, object>)dic[eScore.Lib_Mon_Kill.ToString()];
         var monKillCountDic = (Dictionary<string, object>)dic[eScore.MonsterKillCount.ToString()];
 
-        long beTotalCount = Convert.ToInt64(dic[eScore.CompositeCount.ToString()]);        
+        long loadCompositeCount = Convert.ToInt64(dic[eScore.CompositeCount.ToString()]);        
         int loadMaxClearedStage = Convert.ToInt32(dic[eScore.MaxCleardStage.ToString()]);
         long loadHighestReward = Convert.ToInt64(dic[eScore.HighestBattleReward.ToString()]);
         string keyQuestStates = eScore.QuestStates.ToString();
@@ -938,21 +938,21 @@ public class UserProperty
         {
             if (index == 0) continue;
 
-            bool isUncrawled = false;
+            bool isMissing = false;
 
             string key = index.ToString();
             if (!libMonKillDic.ContainsKey(key))
             {
                 LibMonKillRewardAcceptDic[index] = 0;
-                isUncrawled = true;
+                isMissing = true;
             }
             if (!monKillCountDic.ContainsKey(key))
             {
                 MonsterKillCountDic[index] = 0;
-                isUncrawled = true;
+                isMissing = true;
             }
 
-            if (isUncrawled) continue;
+            if (isMissing) continue;
 
             LibMonKillRewardAcceptDic[index] = Convert.ToInt64(libMonKillDic[index.ToString()]);
             MonsterKillCountDic[index] = Convert.ToInt64(monKillCountDic[index.ToString()]);
@@ -968,7 +968,7 @@ public class UserProperty
         }     
         
         
-        this.CompositeCount = beTotalCount;
+        this.CompositeCount = loadCompositeCount;
         this.MaxClearedStage = loadMaxClearedStage;
         this.HighestBattleReward = loadHighestReward;        
     }
@@ -1011,16 +1011,14 @@ public class UserProperty
     #region 저장, 로드
     private static string getBaseSavefilePath(eFile type)
     {
-        string path = PhoneInfo.GetSavePath(type);
-        return path;
+        return PhoneInfo.GetSavePath(type);
     }
 
     private static string getBackupSavefilePath(int slot, eFile type)
     {
         string baseFolder = PhoneInfo.GetBackupSavePath(slot);
         string fileName = string.Format("{0}.data", type);
-        string path = Path.Combine(baseFolder, fileName);
-        return path;
+        return Path.Combine(baseFolder, fileName);
     }
 
     /// <summary>
@@ -1698,7 +1696,7 @@ public class UserProperty
     /// </summary>
     private static string makeEmergencyBackup()
     {
-        string baseFolder = PhoneInfo.GetEmergencyBackupSavePath();        
+        string backupPath = PhoneInfo.GetEmergencyBackupSavePath();        
         Dictionary<eFile, string> dataDic = new Dictionary<eFile, string>();
         foreach (eFile type in Enum.GetValues(typeof(eFile)))
         {
@@ -1715,12 +1713,12 @@ public class UserProperty
         try
         {
             string saveMsg = Json.Serialize(dataDic);
-            File.WriteAllText(baseFolder, saveMsg);
+            File.WriteAllText(backupPath, saveMsg);
         }
         catch
         { }
 
-        return baseFolder;
+        return backupPath;
     }
 #endregion
 
@@ -2175,16 +2173,16 @@ public class UserProperty
         }
 
         // Quests 901 to 910 start as None.
-        for(int stageID=901; stageID<911; stageID++)
+        for(int questID=901; questID<911; questID++)
         {
-            QuestStates.Add(stageID, (int)eQuestState.None);
+            QuestStates.Add(questID, (int)eQuestState.None);
         }
     }
 
     public void LoadUserProperty()
     {
         int fileErrorCode = 0;
-        LoadType isLoaded = LoadType.FileError;
+        LoadType loadType = LoadType.FileError;
 
         string pathVersion = getBaseSavefilePath(eFile.Version);
         // Read before the file itself, because the read below can update the access time. It is
@@ -2193,19 +2191,19 @@ public class UserProperty
         string decDataVersion = getLoadData(pathVersion, eFile.Version, out fileErrorCode);
 
         // Code 1 means the Version file does not exist. getLoadData then returns null, which
-        // LoadVersionData treats as a brand-new player or guest. Codes 2 and above leave isLoaded
+        // LoadVersionData treats as a brand-new player or guest. Codes 2 and above leave loadType
         // at FileError and lead to the backup path.
         if (fileErrorCode < 2)
         {
-            isLoaded = LoadVersionData(decDataVersion);
+            loadType = LoadVersionData(decDataVersion);
 
-            if (isLoaded == LoadType.FileError)
+            if (loadType == LoadType.FileError)
             {
                 fileErrorCode = 40;
             }
         }
 
-        if (isLoaded == LoadType.Player || isLoaded == LoadType.Offline)
+        if (loadType == LoadType.Player || loadType == LoadType.Offline)
         {
             fileErrorCode = 0;
             LoadAllUserDataLocal(false, out fileErrorCode);
@@ -2220,28 +2218,28 @@ public class UserProperty
             else
             {
                 fileErrorCode = 41;
-                isLoaded = LoadType.FileError;
+                loadType = LoadType.FileError;
             }
         }
-        else if (isLoaded == LoadType.NewPlayer || isLoaded == LoadType.NewGuest)
+        else if (loadType == LoadType.NewPlayer || loadType == LoadType.NewGuest)
         {
             SetUserToNewPlayer();
         }
-        else if (isLoaded == LoadType.DiffPlayer || isLoaded == LoadType.DiffGuest)
+        else if (loadType == LoadType.DiffPlayer || loadType == LoadType.DiffGuest)
         {
-            bool isDiffGuest = (isLoaded == LoadType.DiffGuest);
+            bool isDiffGuest = (loadType == LoadType.DiffGuest);
             ShowNewGamePopup(isDiffGuest);
         }
 
         // Any failure above falls back to the newest usable backup. That includes a local load
         // that passed the Version check but failed on another file (41).
-        if (isLoaded == LoadType.FileError)
+        if (loadType == LoadType.FileError)
         {
             DateTime backupTime = System.DateTime.MinValue;
             getLoadRecentBackup(out fileErrorCode, out backupTime);
             if (fileErrorCode == 100)
             {
-                isLoaded = LoadType.LoadedBackup;
+                loadType = LoadType.LoadedBackup;
                 checkMaxGradeZombie();
                 ShowLoadedBackupPopup(lastAccessTime.ToString(), backupTime.ToString());
             }
@@ -2249,9 +2247,9 @@ public class UserProperty
 
         // The damaged files are bundled into one emergency file before the player is offered a
         // fresh start.
-        if (isLoaded == LoadType.FileError)
+        if (loadType == LoadType.FileError)
         {
-            string path = makeEmergencyBackup();
+            makeEmergencyBackup();
 
             ShowFileErrorPopup(fileErrorCode);
         }
@@ -2461,8 +2459,7 @@ public class UserProperty
                 int currentLv = ProductLevelDic[eProductFirmType.DeadlyMachineUpgrade];                
                 // These tables already hold the total for each level, so they are indexed by the
                 // level rather than summed.
-                int totalCost = DeadlyMachineUpgradeTotalRefund[currentLv];
-                refundGem1039 += totalCost;
+                refundGem1039 += DeadlyMachineUpgradeTotalRefund[currentLv];
             }
 
             if (ProductLevelDic[eProductFirmType.UpgradeChance] > 0)
@@ -2470,8 +2467,7 @@ public class UserProperty
                 int[] UpgradeChanceTotalRefund = LiveUpdateReward.RefundUpgradeChance1039;
 
                 int currentLv = ProductLevelDic[eProductFirmType.UpgradeChance];
-                int totalCost = UpgradeChanceTotalRefund[currentLv];
-                refundGem1039 += totalCost;
+                refundGem1039 += UpgradeChanceTotalRefund[currentLv];
             }
 
 
@@ -2511,8 +2507,7 @@ public class UserProperty
                 // Indexed by ID minus 100, so 112 reads entry 12. This relies on
                 // checkMaxGradeZombie having run.
                 int curZomDex = MaxGradeZombieID - 100;
-                int refundHintMaxGrade = ComposiReward[curZomDex];
-                refundGem1039 += refundHintMaxGrade;
+                refundGem1039 += ComposiReward[curZomDex];
             }
 
             int refundHintCollec = 0;
@@ -2640,7 +2635,7 @@ public class UserProperty
     /// </summary>
     public int GetKnownMaxMonsterID()
     {
-        int first = 0;
+        int maxMonsterID = 0;
         var libMonList = MonsterKillCountDic;
         foreach (int key in libMonList.Keys)
         {
@@ -2650,12 +2645,12 @@ public class UserProperty
             if (key > 3000)
                 continue;
 
-            if (libMonList[key] > 0 && (first < key))
+            if (libMonList[key] > 0 && (maxMonsterID < key))
             {
-                first = key;
+                maxMonsterID = key;
             }
         }
-        return first;
+        return maxMonsterID;
     }
 
     public void SetRemoveBanner()
