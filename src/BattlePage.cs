@@ -28,7 +28,7 @@ public class BattlePage : App.Page
 	#endregion
 
 	#region cancelers
-	protected List<object> waitQueueCount = new List<object>();
+	protected List<object> waitQueue = new List<object>();
 	protected List<IDisposable> inGameButtonCancel = new List<IDisposable>();
 	IDisposable autoAttackCancel;
 	IDisposable standInSpawnCancel;
@@ -88,8 +88,8 @@ public class BattlePage : App.Page
 			this.App.BattleDmgFX = dmgParent.AddComponent<DamageFXPool>();
 
 			var go = this.App.FXElements.MonDamagedFX.gameObject;
-			var goldCoin = go.GetComponent<FXDeactiveSelf>();
-			this.App.BattleDmgFX.Initialize(goldCoin, 35, 5);
+			var damageFX = go.GetComponent<FXDeactiveSelf>();
+			this.App.BattleDmgFX.Initialize(damageFX, 35, 5);
 		}
 
 		{
@@ -98,8 +98,8 @@ public class BattlePage : App.Page
 			this.App.BattleDeathFX = deathParent.AddComponent<DeathFXPool>();
 
 			var go = this.App.FXElements.MonDeathFX.gameObject;
-			var goldCoin = go.GetComponent<FXDeactiveSelf>();
-			this.App.BattleDeathFX.Initialize(goldCoin, 15, 2);
+			var deathFX = go.GetComponent<FXDeactiveSelf>();
+			this.App.BattleDeathFX.Initialize(deathFX, 15, 2);
 		}
 
 		{
@@ -108,8 +108,8 @@ public class BattlePage : App.Page
 			this.App.BattleCandy = candyParent.AddComponent<CandyPool>();
 
 			var go = this.App.FXElements.Candy.gameObject;
-			var goldCoin = go.GetComponent<UICandy>();
-			this.App.BattleCandy.Initialize(goldCoin, 20, 5);
+			var candy = go.GetComponent<UICandy>();
+			this.App.BattleCandy.Initialize(candy, 20, 5);
 		}
 
 		this.App.SetCameraFarClipRestore();
@@ -134,8 +134,6 @@ public class BattlePage : App.Page
 					// Five percent per coin matches the 20 coins, truncated to a whole number. Any
 					// shortfall goes to the last coin.
 					var addValue = (long)(goldtoGot * 0.05);
-
-					var go = this.App.FXElements.GoldCoin.gameObject;
 
 					for (int i = 0; i < divideTime; ++i)
 					{
@@ -187,8 +185,6 @@ public class BattlePage : App.Page
 					// truncation remainder, the same way as in the GodofGold case.
 					var addValue = (long)(goldtoGot * 0.1);
 
-					var go = this.App.FXElements.GoldCoin.gameObject;
-
 					for (int i = 0; i < divideTime; ++i)
 					{
 						var coin = this.App.BattleGoldCoin.PopBattleObj(BonusItemBox.transform.position);
@@ -204,7 +200,6 @@ public class BattlePage : App.Page
 
 					// The integer Range excludes its upper bound, so this yields 1 to 50 candies.
 					var candyGet = UnityEngine.Random.Range(1, 51);
-					var go = this.App.FXElements.Candy.gameObject;
 
 					// The candy is split into at most 10 drops. Since candyGet is at least 1,
 					// divideTime is never zero. For example, 23 candies give 10 drops: nine of 2
@@ -285,7 +280,6 @@ public class BattlePage : App.Page
 	{
 		CommonResources.StageItemBonusSpeedRatio = 1.0f;
 
-		var uiSlider = this.bind.BonusSpdSlider;
 		var uiSliderParent = this.bind.BonusSpdSlider.transform.parent.gameObject;
 
 		uiSliderParent.SetActive(false);
@@ -310,12 +304,12 @@ public class BattlePage : App.Page
 
 		var waitQueueChecker = CommonResources.OnWaitEnqueue.Subscribe(obj =>
 		{
-			this.waitQueueCount.Add(obj);
+			this.waitQueue.Add(obj);
 		});
 
 		var waitQueueRemover = CommonResources.OnWaitDequeue.Subscribe(obj =>
 		{
-			this.waitQueueCount.Remove(obj);
+			this.waitQueue.Remove(obj);
 		});
 
 		OnDisposed.SubscribeOnce(waitQueueChecker);
@@ -402,7 +396,7 @@ public class BattlePage : App.Page
 
 	protected virtual void clearInfo()
 	{
-		this.waitQueueCount.Clear();
+		this.waitQueue.Clear();
 		this.TypeCountTextDic.Clear();
 		this.TypeMaxCountDic.Clear();
 		this.TypeReadyCountDic.Clear();
@@ -421,7 +415,7 @@ public class BattlePage : App.Page
 				continue;
 
 			var zombieData = userZombies[i];
-			var zombieObj = GameObject.Instantiate(zombieData.Prefab) as GameObject;
+			var zombieObj = GameObject.Instantiate(zombieData.Prefab);
 			zombieObj.transform.parent = zombieParent.transform;
 			var zombieScript = zombieObj.GetComponent<Zombie>();
 			zombieScript.SetZombieStatus(zombieData, eScene.Battle);
@@ -436,7 +430,7 @@ public class BattlePage : App.Page
 			var zombieID = zombieScript.ZombieID;
 			if (!this.TypeCountTextDic.ContainsKey(zombieID))
 			{
-				var zombieTextObj = GameObject.Instantiate(this.App.FXElements.ZombieInfoText.gameObject) as GameObject;
+				var zombieTextObj = GameObject.Instantiate(this.App.FXElements.ZombieInfoText.gameObject);
 
 				zombieTextObj.transform.parent = zombieParent.transform;
 
@@ -512,7 +506,7 @@ public class BattlePage : App.Page
 		for (int i = 0; i < monsters.Count; ++i)
 		{
 			var monData = monsters[i];
-			var monObj = GameObject.Instantiate(monData.Prefab) as GameObject;
+			var monObj = GameObject.Instantiate(monData.Prefab);
 			monObj.transform.parent = monsterParent.transform;
 			var monManager = monObj.GetComponent<Monster>();
 			monManager.SetMonsterStatus(monData);
@@ -562,7 +556,7 @@ public class BattlePage : App.Page
 
 			var bonusItemPercentList = this.App.GameData.BonusItemPercentDic;
 			var itemBoxOrigin = stageElements.StageItemBox;
-			var itemBoxObj = UnityEngine.GameObject.Instantiate(itemBoxOrigin) as GameObject;
+			var itemBoxObj = UnityEngine.GameObject.Instantiate(itemBoxOrigin);
 			itemBoxObj.transform.parent = bind.transform;
 			BonusItemBox = itemBoxObj.GetComponent<StageBonusItem>();
 			BonusItemBox.IsEnable = true;
@@ -584,7 +578,7 @@ public class BattlePage : App.Page
 				if (rand <= ratio)
 				{
 					var itemOrigin = stageElements.GetStageBonusItem(item);
-					var itemObj = UnityEngine.GameObject.Instantiate(itemOrigin) as GameObject;
+					var itemObj = UnityEngine.GameObject.Instantiate(itemOrigin);
 					var fxDestroySelf = itemObj.GetComponent<FXDestroySelf>();
 
 					BonusItemBox.Initialize(fxDestroySelf, getBonusItemAction(item), item);
@@ -593,13 +587,13 @@ public class BattlePage : App.Page
 					{
 						// The gold boxes scale with the kill reward of a random current monster.
 						// GodofGold pays 50 times that reward and Gold pays 10 times.
-						var goldittle = CommonResources.GetRandomMonster();
-						BonusItemGold = goldittle.KillReward * 50;
+						var randomMonster = CommonResources.GetRandomMonster();
+						BonusItemGold = randomMonster.KillReward * 50;
 					}
 					else if (item == eStageBonus.Gold)
 					{
-						var goldittle = CommonResources.GetRandomMonster();
-						BonusItemGold = goldittle.KillReward * 10;
+						var randomMonster = CommonResources.GetRandomMonster();
+						BonusItemGold = randomMonster.KillReward * 10;
 					}
 
 					BonusItemBox.transform.parent = monsterParent.transform;
@@ -960,9 +954,9 @@ public class BattlePage : App.Page
 		else
 		{
 			// 보스가 1마리 죽은 상태라면 Showdown을 개방한다.
-			var zennChungManDokbond = this.App.UserProperty.MonsterKillCountDic[2001];
+			var motherShipKillCount = this.App.UserProperty.MonsterKillCountDic[2001];
 			// The first kill of boss 2001 on stage 50 starts the showdown open timer.
-			if (stage == 50 && zennChungManDokbond == 1L)
+			if (stage == 50 && motherShipKillCount == 1L)
 			{
 				this.App.UserProperty.CoolTimeDic[eCoolTime.ShowdownClose] = this.App.CurrentTime + this.App.GameData.ShowdownOpenDuration;
 			}
@@ -1000,12 +994,9 @@ public class BattlePage : App.Page
 	protected void setBattleTime()
 	{
 		// Play time excludes the time spent with the app out of focus.
-		var currenttime = Convert.ToDateTime(this.App.CurrentTime);
+		var currenttime = this.App.CurrentTime;
 		var playTime = currenttime - startTime - leaveDuration;
 		this.App.SetBattlePlayTime(playTime);
-		var hour = playTime.Hours;
-		var min = (playTime - TimeSpan.FromHours(hour)).Minutes;
-		var sec = ((playTime - TimeSpan.FromHours(hour) - TimeSpan.FromMinutes(min)).Seconds);
 	}
 
 	protected virtual void showGameOverPopup()
@@ -1183,14 +1174,14 @@ public class BattlePage : App.Page
 		// Closing waits until every queued effect reports done, but for at most 5 s, after which
 		// the queue is forced empty. The unused part of the 0.66 s minimum close time is then
 		// waited out.
-		while (waitQueueCount.Count > 0)
+		while (waitQueue.Count > 0)
 		{
 			defaultCloseTime -= Time.deltaTime;
 			elapsed += Time.deltaTime;
 
 			if (elapsed > maxTime)
 			{
-				waitQueueCount.Clear();
+				waitQueue.Clear();
 			}
 
 			yield return null;
@@ -1285,7 +1276,7 @@ public class BattlePage : App.Page
 
 		BattlePoolParent.parent = bind.transform;
 		Time.timeScale = 1f;
-		startTime = Convert.ToDateTime(this.App.CurrentTime);
+		startTime = this.App.CurrentTime;
 
 		bindGameGUI();
 
@@ -1322,8 +1313,7 @@ public class BattlePage : App.Page
 		{
 			var bannerCancel = Observable.FromMicroCoroutine(this.App.ADs.InitializeBannerAd).Subscribe(_ =>
 			{
-				var isLoaded = this.App.ADs.IsBannerLoaded;
-				if (isLoaded)
+				if (this.App.ADs.IsBannerLoaded)
 				{
 					this.App.ADs.Banner.Show();
 				}
@@ -1393,8 +1383,8 @@ public class BattlePage : App.Page
 		{
 			// Editor-only cheat keys: K kills all monsters, B damages the boss, and holding D
 			// damages all monsters. All of them work only in Watch.
-			var autoAttackButton = Observable.Repeat(Observable.First(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.K))));
-			this.OnDisposed.SubscribeOnce(autoAttackButton.Subscribe(_ =>
+			var killAllKey = Observable.Repeat(Observable.First(Observable.Where(Observable.EveryUpdate(), _ => Input.GetKeyUp(KeyCode.K))));
+			this.OnDisposed.SubscribeOnce(killAllKey.Subscribe(_ =>
 			{
 				if (currentState != eStageState.Watch) return;
 
@@ -1444,7 +1434,7 @@ public class BattlePage : App.Page
 		{
 			this.App.ResumeApp();
 			this.App.Sound.Fx.Play(eSFXType.UI, "UI_Yes");
-			var currenttime = Convert.ToDateTime(this.App.CurrentTime);
+			var currenttime = this.App.CurrentTime;
 			var playTime = currenttime - startTime;
 			this.App.SetBattlePlayTime(playTime);
 			this.bind.ExitGameUI.gameObject.SetActive(false);
@@ -1490,7 +1480,7 @@ public class BattlePage : App.Page
 		if (this.App.UserProperty.AccountLevel >= 7)
 		{
 			this.bind.AutoAttackUI.gameObject.SetActive(true);
-			var pauseTutcancel = this.bind.AutoAttackUI.OnOffButton.OnClickAsObservable().Subscribe(_ =>
+			var autoAttackCancel = this.bind.AutoAttackUI.OnOffButton.OnClickAsObservable().Subscribe(_ =>
 			{
 				this.pauseAutoAttack = !pauseAutoAttack;
 				if (!pauseAutoAttack)
@@ -1507,7 +1497,7 @@ public class BattlePage : App.Page
 				}
 			});
 
-			this.OnDisposed.SubscribeOnce(pauseTutcancel.Dispose);
+			this.OnDisposed.SubscribeOnce(autoAttackCancel.Dispose);
 		}
 		else
 		{
@@ -1555,10 +1545,10 @@ public class BattlePage : App.Page
 					}
 					// The marker string holds the stage closing open until the box effect
 					// finishes.
-					this.waitQueueCount.Add("BonusItemBox");
+					this.waitQueue.Add("BonusItemBox");
 					this.BonusItemBox.OnPickedBox().Subscribe(fxFinish =>
 					{
-						this.waitQueueCount.Remove("BonusItemBox");
+						this.waitQueue.Remove("BonusItemBox");
 					});
 					return;
 				}
@@ -1568,7 +1558,7 @@ public class BattlePage : App.Page
 			if (mousePos.y > CommonResources.PlayFence.w) return;
 			if (currentState != eStageState.Watch) return;
 
-			var midBehines = new List<Zombie>();
+			var launchCandidates = new List<Zombie>();
 
 			foreach (var zombie in currentZombies)
 			{
@@ -1580,18 +1570,18 @@ public class BattlePage : App.Page
 					bind.Launcher.LaunchZombie(zombie, refreshRemainReadyZombieCount);
 					return;
 				}
-				else if (((Vector2)zombie.transform.position).y > CommonResources.ZombieSpawnArea.z)
+				else if (zombie.transform.position.y > CommonResources.ZombieSpawnArea.z)
 				{
-					midBehines.Add(zombie);
+					launchCandidates.Add(zombie);
 				}
 			}
 
-			var candCount = midBehines.Count;
+			var candCount = launchCandidates.Count;
 
 			if (candCount > 0)
 			{
 				var sel = UnityEngine.Random.Range(0, candCount);
-				bind.Launcher.LaunchZombie(midBehines[sel], refreshRemainReadyZombieCount, false);
+				bind.Launcher.LaunchZombie(launchCandidates[sel], refreshRemainReadyZombieCount, false);
 			}
 			else bind.Launcher.LaunchZombie(refreshRemainReadyZombieCount);
 		});
@@ -1940,9 +1930,9 @@ public class BattlePage : App.Page
 
 		var earnedGold = CommonResources.PopupGoldReward.Value;
 		// EXP is gold times 0.00005. For example, 200000 gold gives 10 EXP.
-		var gold = earnedGold * 0.00005;
-		this.App.UserProperty.EXP += gold;
-		this.App.UserProperty.StackedEXP += gold;
+		var earnedExp = earnedGold * 0.00005;
+		this.App.UserProperty.EXP += earnedExp;
+		this.App.UserProperty.StackedEXP += earnedExp;
 		this.App.UserProperty.Gold.Value += earnedGold;
 		this.App.UserProperty.Gem.Value += CommonResources.PopupGemReward.Value;
 		// 토파즈엔딩 추가
@@ -1978,8 +1968,7 @@ public class BattlePage : App.Page
 			if (this.IsExitByTouch)
 			{
 				// 끝낸다고 touch했을 때만
-				var intermezzo = App.Intermezzo.EndBattle;
-				this.App.RequestInterstitialAD(stage, intermezzo, () =>
+				this.App.RequestInterstitialAD(stage, App.Intermezzo.EndBattle, () =>
 				{
 					loadLobby();
 				});

@@ -39,22 +39,22 @@ public class ShowdownPage : BattlePage
         monsterParent = new GameObject("Monster Parent");
         monsterParent.transform.parent = bind.transform;
 
-        var monsterPrefabSource = new System.Collections.Generic.List<Monster>();
+        var monScriptList = new System.Collections.Generic.List<Monster>();
         for (var i = 0; i < MonsterStatusData.Count; i++)
         {
             var MSVal = MonsterStatusData[i];
             var MonsterObj = UnityEngine.Object.Instantiate(MSVal.Prefab); // 创建预制
             MonsterObj.transform.parent = monsterParent.transform;
-            var monster_ = MonsterObj.GetComponent<Monster>();
-            monster_.SetMonsterStatus(MSVal);
-            monster_.SetMonsterFirmUpStatue(App.GameData.BattleStatusDic); // 增加初期设置
+            var monster = MonsterObj.GetComponent<Monster>();
+            monster.SetMonsterStatus(MSVal);
+            monster.SetMonsterFirmUpStatue(App.GameData.BattleStatusDic); // 增加初期设置
             // Each monster follows stage state changes; the subscription is handed to the monster
             // so it can cancel it itself.
-            var keepToggl_MonsterState = OnAirStageState.Subscribe(monster_.OnStageChange);
-            monster_.RegistSubscribeCanceler(keepToggl_MonsterState);
-            monsterPrefabSource.Add(monster_);
+            var canceler = OnAirStageState.Subscribe(monster.OnStageChange);
+            monster.RegistSubscribeCanceler(canceler);
+            monScriptList.Add(monster);
         }
-        CommonResources.SetNewMonsters(monsterPrefabSource);
+        CommonResources.SetNewMonsters(monScriptList);
         return MonsterStatusData;
     }
 
@@ -172,9 +172,9 @@ public class ShowdownPage : BattlePage
             stage++;
             // Keeps the last digit of the stage: stage 16 gives 16 - 10 = 6, which marks it as the
             // boss stage. Once set, the stage stops advancing.
-            var temp = stage / 10 * 10;
-            var stages = stage - temp;
-            if (stages == 6) isBossStage = true;
+            var tens = stage / 10 * 10;
+            var lastDigit = stage - tens;
+            if (lastDigit == 6) isBossStage = true;
         }
     }
 
@@ -298,10 +298,8 @@ public class ShowdownPage : BattlePage
 
         createZombies();
 
-        int stage_ID = stage;
-
         //生成怪物
-        var monsters = createMonsters(stage_ID);
+        var monsters = createMonsters(stage);
         // Ready is announced after the monsters are created, so the monsters' own subscriptions
         // also receive it.
         currentState = eStageState.Ready;
