@@ -245,17 +245,17 @@ public class GameData {
 
 			refID++;
 			if (stage != refID) {
-				bool throwError = true;
+				bool rejectRow = true;
 				// For a boss row, refID is reset from the stage id so the next row is checked
 				// against it. For example, 100100 gives refID 50, which is accepted because 50 %
 				// 50 == 0, while 100101 gives 51 and is rejected.
 				if (stage >= 100050) {
 					refID = stage - 100050;
 					if (refID % 50 == 0) {
-						throwError = false;
+						rejectRow = false;
 					}
 				}
-				if (throwError) {
+				if (rejectRow) {
 					return;
 				}
 			}
@@ -626,7 +626,7 @@ public class GameData {
 			int dmIndex = App.Instance.UserProperty.ProductLevelDic[eProductFirmType.DeadlyMachineUpgrade];
 			// The chance is 2.6% plus 0.1% per level. For example, level 10 gives 0.026 + 0.010 =
 			// 0.036.
-			if (dmIndex > 0) return 0.026f + ((float)dmIndex * 0.001f);
+			if (dmIndex > 0) return 0.026f + (dmIndex * 0.001f);
 			return 0f;
 		}
 	}

@@ -91,6 +91,6 @@ public class StageElements : ScriptableObject
       if (stageItemSet.Type == _type)
         return stageItemSet.GameObject;
     }
-    return (GameObject) null;
+    return null;
   }
 }

@@ -163,7 +163,7 @@ public class UIElements : ScriptableObject
       if (iconSetInvention.Type == _type)
         return iconSetInvention.Icon;
     }
-    return (Sprite) null;
+    return null;
   }
 
   /// <summary>
@@ -176,7 +176,7 @@ public class UIElements : ScriptableObject
       if (iconSetCandyShop.ProductID == _id)
         return iconSetCandyShop.Icon;
     }
-    return (Sprite) null;
+    return null;
   }
 
   /// <summary>
@@ -189,6 +189,6 @@ public class UIElements : ScriptableObject
       if (iconSetShowdown.StageID == _id)
         return iconSetShowdown.Icon;
     }
-    return (Sprite) null;
+    return null;
   }
 }

@@ -241,9 +241,8 @@ public class Zombie : Pawn
             // The pool gets one FX per possible hit: base attack count, plus the count bonus from
             // the trait, plus the battle bonus. Example: 3 + 1 + 2 gives 6 nodes. getTraitFX pops
             // and each FX is pushed back when it finishes, so hits that cost no charge reuse them.
-            int firmColdedAtkCount = Mathf.RoundToInt(App.Instance.GameData.BattleStatusDic[eBattleStatus.AtkCount]);
-            int firmAtkCount = traitAtkCount;
-            int poolNodes = attackCount + firmAtkCount + firmColdedAtkCount;
+            int firmAtkCount = Mathf.RoundToInt(App.Instance.GameData.BattleStatusDic[eBattleStatus.AtkCount]);
+            int poolNodes = attackCount + traitAtkCount + firmAtkCount;
             if (TraitType == eTraitType.Splash)
             {
                 allocateTraitFX(app.FXElements.ZombieSplashFX.gameObject, poolNodes);

@@ -38,11 +38,11 @@ public class ZombieElements : ScriptableObject
     int index = 0;
     while (index < this.partsSet.Length)
     {
-      int num = 0;
-      ZombieElements.ZombiePartsSet zombiePartsSet1 = this.partsSet[index];
-      foreach (ZombieElements.ZombiePartsSet zombiePartsSet2 in this.partsSet)
+      int overlapCheckCount = 0;
+      ZombieElements.ZombiePartsSet curSet = this.partsSet[index];
+      foreach (ZombieElements.ZombiePartsSet set in this.partsSet)
       {
-        if (zombiePartsSet1.ID == zombiePartsSet2.ID && ++num > 1)
+        if (curSet.ID == set.ID && ++overlapCheckCount > 1)
         {
         }
       }
@@ -63,10 +63,9 @@ public class ZombieElements : ScriptableObject
       this.icon[index] = new ZombieElements.ZombieIcon();
       this.icon[index].ID = this.partsSet[index].ID;
       Transform child = Util.FindChild(this.partsSet[index].Prefab.transform, "HeadSpriteDown");
-      if (!((UnityEngine.Object) child == (UnityEngine.Object) null))
+      if (child != null)
       {
-        Sprite sprite = child.GetComponent<SpriteRenderer>().sprite;
-        this.icon[index].Icon = sprite;
+        this.icon[index].Icon = child.GetComponent<SpriteRenderer>().sprite;
       }
     }
   }
@@ -76,7 +75,7 @@ public class ZombieElements : ScriptableObject
   /// </summary>
   public GameObject GetPrefab(int id)
   {
-    GameObject gameObject = (GameObject) null;
+    GameObject gameObject = null;
     foreach (ZombieElements.ZombiePartsSet zombiePartsSet in this.PartList)
     {
       if (zombiePartsSet.ID == id)
@@ -98,6 +97,6 @@ public class ZombieElements : ScriptableObject
       if (zombieIcon.ID == id)
         return zombieIcon.Icon;
     }
-    return (Sprite) null;
+    return null;
   }
 }

@@ -73,8 +73,8 @@ public class ZombieStateLaunch : FSMState
                     // Turn rate ramps up over time: 15 per second of flight, capped at 7 after
                     // about 0.47 s, then scaled by deltaTime as the lerp factor.
                     var liftedElapsed = Mathf.Min(7, elapsed * 15);
-                    var sss = Vector2.Lerp(zom.FaceDir, targetDir, Time.deltaTime * liftedElapsed);
-                    zom.SetFaceDir( sss );
+                    var newFaceDir = Vector2.Lerp(zom.FaceDir, targetDir, Time.deltaTime * liftedElapsed);
+                    zom.SetFaceDir( newFaceDir );
                     rotateDir();
                     // Speed stays at shootForce; only the heading changes.
                     zom.Rb.velocity = zom.FaceDir * shootForce;

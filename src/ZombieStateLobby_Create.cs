@@ -77,7 +77,7 @@ public class ZombieStateLobby_Create : FSMState
 	{
 		if(phase == Phase.Roll){
 			//밀려나는 값을 변화
-			moveForce -= Time.deltaTime * 2f * moveForce;
+			moveForce -= Time.deltaTime * breakForce * moveForce;
 			owner.transform.position += moveDir * moveForce * Time.deltaTime;
 
 			float rotSpeed = 400f;
