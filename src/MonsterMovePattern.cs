@@ -13,7 +13,7 @@ public abstract class MonsterMovePattern
 	/// <summary>
 	/// Length of one walk step.
 	/// </summary>
-	protected float bkh = 1.5f;
+	protected float stepLength = 1.5f;
 	protected float elapsedTime = 0f;
 
 

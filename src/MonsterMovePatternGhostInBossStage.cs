@@ -12,10 +12,10 @@ public class MonsterMovePatternGhostInBossStage : MonsterMovePattern
         currPos = owner.transform.position;
         targetPos = owner.transform.position;
 
-        targetPos.x += (Random.value - 0.5f) * 2f * bkh;
-        // The y offset runs from 1.5 bkh below to 0.5 bkh above, so ghosts mostly wander downward,
+        targetPos.x += (Random.value - 0.5f) * 2f * stepLength;
+        // The y offset runs from 1.5 stepLength below to 0.5 stepLength above, so ghosts mostly wander downward,
         // away from the boss.
-        targetPos.y += (Random.value - 0.75f) * 2f * bkh;
+        targetPos.y += (Random.value - 0.75f) * 2f * stepLength;
 
         BossPhantomShip bossPS = null;
         // The first monster with a boss ID decides the wall; if it is not a BossPhantomShip the
@@ -46,9 +46,9 @@ public class MonsterMovePatternGhostInBossStage : MonsterMovePattern
 
 
             Vector2 distDir = (targetPos - currPos).normalized;
-            // The fallback only gives a direction; the step length stays bkh from the current
+            // The fallback only gives a direction; the step length stays stepLength from the current
             // position.
-            targetPos = currPos + distDir * bkh;
+            targetPos = currPos + distDir * stepLength;
         }
         owner.DEBUG_targetPosByDrawLine = targetPos;
 

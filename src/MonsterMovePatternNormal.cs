@@ -9,14 +9,14 @@ public class MonsterMovePatternNormal : MonsterMovePattern
 		currPos = owner.transform.position;
 		targetPos = owner.transform.position;
 
-		// The new target is a random offset of up to one bkh either way in x, and from a quarter
-		// bkh below to three quarters bkh above in y.
-		targetPos.x += (UnityEngine.Random.value - 0.5f) * 2.0f * bkh;
-		targetPos.y += (UnityEngine.Random.value - 0.25f) * 1.0f * bkh;
+		// The new target is a random offset of up to one stepLength either way in x, and from a quarter
+		// stepLength below to three quarters stepLength above in y.
+		targetPos.x += (UnityEngine.Random.value - 0.5f) * 2.0f * stepLength;
+		targetPos.y += (UnityEngine.Random.value - 0.25f) * 1.0f * stepLength;
 
 		float margin = 0.5f;
 		// If the offset leaves the fence (with a 0.5 margin), the monster heads toward a random
-		// point near centerPos instead, but still travels only bkh from where it stands.
+		// point near centerPos instead, but still travels only stepLength from where it stands.
 		if ( !CommonResources.IsPositionInFence( targetPos, margin ) )
 		{
 			targetPos = centerPos;
@@ -25,7 +25,7 @@ public class MonsterMovePatternNormal : MonsterMovePattern
 
 
 			Vector2 distDir = (targetPos - currPos).normalized;
-			targetPos = currPos + distDir * bkh;
+			targetPos = currPos + distDir * stepLength;
 		}
 		if ( !CommonResources.IsPositionInFence( targetPos, 0f ) )
 		{

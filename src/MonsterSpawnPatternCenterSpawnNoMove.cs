@@ -9,7 +9,7 @@ public class MonsterSpawnPatternCenterSpawnNoMove : MonsterSpawnPattern
 	public override void EnterAction()
 	{
 		// Only x and y of PlayCenter are used; z is zero.
-		spawnPos = (Vector3)new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
+		spawnPos = new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
 		owner.transform.position = spawnPos;
 		owner.Animator.SetBool( "IsMove", false );
 		owner.Animator.Play( "Idle" );

@@ -10,10 +10,10 @@ public class MonsterSpawnPatternNormal : MonsterSpawnPattern
 		Camera cam = App.Instance.MainCamera;
 
 		// 스폰할 위치의 X 값을 랜덤 지정
-		float camWidth = cam.orthographicSize;
+		float orthoSize = cam.orthographicSize;
 		// x is spread over half the orthographic size either side of zero; e.g. size 5 gives -2.5
 		// to 2.5.
-		spawnPos.x = (UnityEngine.Random.value - 0.5f) * camWidth;
+		spawnPos.x = (UnityEngine.Random.value - 0.5f) * orthoSize;
 
         // 스폰할 위치의 Y 값을 랜덤 지정
         float playFenceTop = CommonResources.PlayFence.w;

@@ -87,8 +87,7 @@ public class MonsterStateSpawn : FSMState
 			CircleCollider2D coll2d = owner.gameObject.GetComponent<CircleCollider2D>();
 
 			// PlayFence.w is the fence top, as the normal spawn pattern reads it.
-			var vec = new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayFence.w - coll2d.radius );
-			return vec;
+			return new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayFence.w - coll2d.radius );
 		}
 	}
 
@@ -113,8 +112,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
-			return vec;
+			return new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
 		}
 	}
 
@@ -140,8 +138,7 @@ public class MonsterStateSpawn : FSMState
 		private Vector3 getSpawnPos()
 		{
 			// Fixed world position, not derived from the play area.
-			var vec = new Vector2( 0f, 9f );
-			return vec;
+			return new Vector2( 0f, 9f );
 		}
 	}
 
@@ -178,8 +175,7 @@ public class MonsterStateSpawn : FSMState
 
         private Vector3 getSpawnPos()
         {
-            var vec = new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
-            return vec;
+            return new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
         }
     }
 
@@ -204,8 +200,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
-			return vec;
+			return new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
 		}
 	}
 
@@ -238,8 +233,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
-			return vec;
+			return new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
 		}
 	}
 
@@ -269,8 +263,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
-			return vec;
+			return new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
 		}
 	}
 
@@ -305,8 +298,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
-			return vec;
+			return new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
 		}
 	}
 
@@ -339,8 +331,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
-			return vec;
+			return new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
 		}
 	}
 
@@ -366,8 +357,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
-			return vec;
+			return new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
 		}
 
 	}
@@ -394,8 +384,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
-			return vec;
+			return new Vector2(CommonResources.PlayCenter.x, CommonResources.PlayCenter.y);
 		}
 	}
 
@@ -427,8 +416,7 @@ public class MonsterStateSpawn : FSMState
 
 		private Vector3 getSpawnPos()
 		{
-			var vec = new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
-			return vec;
+			return new Vector2( CommonResources.PlayCenter.x, CommonResources.PlayCenter.y );
 		}
 	}
 }

@@ -319,17 +319,17 @@ public class UILibraryMonsterNormal : UILibraryMonsterTab
 
     float getSize(GameObject mon)
     {
-        var heroCirc = mon.GetComponent<CircleCollider2D>();
-        if (heroCirc != null)
+        var circleColl = mon.GetComponent<CircleCollider2D>();
+        if (circleColl != null)
         {
-            return heroCirc.radius;
+            return circleColl.radius;
         }
 
-        var heroBoxx = mon.GetComponent<BoxCollider2D>();
-        if (heroBoxx != null)
+        var boxColl = mon.GetComponent<BoxCollider2D>();
+        if (boxColl != null)
         {
-            float x1 = heroBoxx.size.x;
-            float y1 = heroBoxx.size.y;
+            float x1 = boxColl.size.x;
+            float y1 = boxColl.size.y;
             return x1 > y1 ? x1 : y1;
         }
 

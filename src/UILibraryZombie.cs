@@ -88,8 +88,8 @@ public class UILibraryZombie : UIScrollView
         // 생성해야할 라인 갯수. n개씩 생성하므로 나누기 수로 나눠줘야한다. (시작인덱스간의 거리)
         int MaxGradeID = gd.MaxZombieID;
         
-        // smallID is the last ID of the line. For example, 105 covers 101 to 105.
-        for (int smallID = 105; smallID < MaxGradeID + 1; smallID += 5)
+        // lineLastID is the last ID of the line. For example, 105 covers 101 to 105.
+        for (int lineLastID = 105; lineLastID < MaxGradeID + 1; lineLastID += 5)
         {
             var lineObj = Instantiate(App.UIElements.LibraryZomLine.gameObject);
             lineObj.transform.SetParent(this.ItemParent);
@@ -102,7 +102,7 @@ public class UILibraryZombie : UIScrollView
             for (int i = 4; i > -1; i--)
             {
                 var item = line.ZomItem[4 - i];
-                int zomID = smallID - i;
+                int zomID = lineLastID - i;
 
                 // 프리팹 가져옴.
                 var refZomObj = App.ZomElements.GetPrefab(zomID).gameObject;
@@ -140,7 +140,7 @@ public class UILibraryZombie : UIScrollView
                 yield return null;
             }
 
-            this.setItemList.Add(smallID, line.SetBttn);
+            this.setItemList.Add(lineLastID, line.SetBttn);
         }
 
         foreach (var key in this.itemList.Keys)
@@ -165,14 +165,14 @@ public class UILibraryZombie : UIScrollView
             // in setItemList. Sets already claimed when Initialize runs never get a handler.
             if ((key - rewardRepeat) % 5 == 0 && !up.LibZomSetRewardAcceptDic[key])
             {
-                var cancler2 = this.setItemList[key].Select.OnClickAsObservable().Subscribe(_ => 
+                var setCanceler = this.setItemList[key].Select.OnClickAsObservable().Subscribe(_ => 
                 {
-                    int setCount = this.gd.ZombieSetReward[key];
-                    this.ChangeGem(setCount, true, true);
+                    int setReward = this.gd.ZombieSetReward[key];
+                    this.ChangeGem(setReward, true, true);
                     up.LibZomSetRewardAcceptDic[key] = true;
                     this.RefreshUI();
                 });
-                this.cancelers.Add(cancler2);
+                this.cancelers.Add(setCanceler);
             }
         }
 
