@@ -61,19 +61,19 @@ public class UILibraryMonsterBoss : UILibraryMonsterTab
             for (int i = 0; i < 2; i++)
             {
                 var item = line.MonItem[i];
-                int monID2 = monID + i;
+                int itemMonID = monID + i;
 
                 // Bosses beyond the highest killed ID are registered without a model, so RefreshUI
                 // must keep them behind the unknown mask and never touch MonsterObj for them.
-                if (monID2 > knownMaxID)
+                if (itemMonID > knownMaxID)
                 {
                     item.RemainCount = 0;
-                    this.itemList.Add(monID2, item);
+                    this.itemList.Add(itemMonID, item);
                     continue;
                 }
                 
                 // 프리팹 가져옴.
-                var refMonObj = App.MonElements.GetBossPrefab(monID2).gameObject;
+                var refMonObj = App.MonElements.GetBossPrefab(itemMonID).gameObject;
 
                 // 가져온 프리팹을 복사해서 인벤토리에 넣어줌.
                 var copyMonObj = Instantiate(refMonObj);
@@ -84,21 +84,21 @@ public class UILibraryMonsterBoss : UILibraryMonsterTab
                 // by 0.4.
                 Vector3 uiPos = Vector3.zero;
 
-                if (monID2 == 2001)
+                if (itemMonID == 2001)
                 {
                     copyMonObj.transform.localPosition = uiPos;
                 }
-                else if (monID2 == 2003)
+                else if (itemMonID == 2003)
                 {
                     uiPos.y -= 1.9f;
                     copyMonObj.transform.localPosition = uiPos;
                 }
-                else if (monID2 == 2006)
+                else if (itemMonID == 2006)
                 {
                     uiPos.y -= 1.95f;
                     copyMonObj.transform.localPosition = uiPos;
                 }
-                else if (monID2 == 2009)
+                else if (itemMonID == 2009)
                 {
                     uiPos.y -= 3.6f;
                     copyMonObj.transform.localPosition = uiPos;
@@ -115,15 +115,15 @@ public class UILibraryMonsterBoss : UILibraryMonsterTab
 
                 #region 크기 보정
 
-                if (monID2 == 2001)
+                if (itemMonID == 2001)
                 {
                     monSize *= 0.6f;
                 }
-                else if (monID2 == 2006)
+                else if (itemMonID == 2006)
                 {
                     monSize *= 2.2f;
                 }
-                else if (monID2 == 2010)
+                else if (itemMonID == 2010)
                 {
                     monSize *= 1.3f;
                 }
@@ -138,22 +138,22 @@ public class UILibraryMonsterBoss : UILibraryMonsterTab
                 item.MonsterParent.localScale *= viewSize;
 
                 var copyMon = copyMonObj.GetComponent<Monster>();
-                copyMon.MonsterID = monID2;
+                copyMon.MonsterID = itemMonID;
                 copyMon.SetIconMode(false);
 
                 // Re-applies the localized name whenever the language changes. The returned
                 // unsubscribe action is run in OnDestroy.
                 Action applyWord = () => 
-                { item.NameText.text = App.Lang.Word(monID2); };
+                { item.NameText.text = App.Lang.Word(itemMonID); };
 
                 this.txtCanceler.Add(App.OnChangeLang.Subscribe((eLang lang) =>
                 { applyWord(); }));
 
-                item.NameText.text = App.Lang.Word(monID2);
+                item.NameText.text = App.Lang.Word(itemMonID);
                 item.NameText.gameObject.SetActive(true);
 
                 item.RemainCount = 0;
-                this.itemList.Add(monID2, item);
+                this.itemList.Add(itemMonID, item);
 
                 yield return null;
             }

@@ -58,17 +58,17 @@ public class UILibraryMonsterNormal : UILibraryMonsterTab
             for (int i = 4; i > -1; i--)
             {
                 var item = line.MonItem[4 -i];
-                int monID2 = monID - i;
+                int itemMonID = monID - i;
 
-                if (monID2 > knownMaxID)
+                if (itemMonID > knownMaxID)
                 {
                     item.RemainCount = 0;
-                    this.itemList.Add(monID2, item);
+                    this.itemList.Add(itemMonID, item);
                     continue;
                 }
                 
                 // 프리팹 가져옴.
-                var refMonObj = App.MonElements.GetPrefab(monID2).gameObject;
+                var refMonObj = App.MonElements.GetPrefab(itemMonID).gameObject;
 
                 // 가져온 프리팹을 복사해서 인벤토리에 넣어줌.
                 var copyMonObj = Instantiate(refMonObj);
@@ -77,27 +77,27 @@ public class UILibraryMonsterNormal : UILibraryMonsterTab
 
                 // Horizontal offsets inside the slot for specific monsters. All other monsters sit
                 // at the slot origin.
-                if (monID2 == 1016)
+                if (itemMonID == 1016)
                 {
                     copyMonObj.transform.localPosition = new Vector3(-0.2f, 0, 0);
                 }
-                else if (monID2 == 1017)
+                else if (itemMonID == 1017)
                 {
                     copyMonObj.transform.localPosition = new Vector3(-0.075f, 0, 0);
                 }
-                else if (monID2 == 1018)
+                else if (itemMonID == 1018)
                 {
                     copyMonObj.transform.localPosition = new Vector3(-0.3f, 0, 0);
                 }
-                else if (monID2 == 1019)
+                else if (itemMonID == 1019)
                 {
                     copyMonObj.transform.localPosition = new Vector3(-0.35f, 0, 0);
                 }
-                else if (monID2 == 1020)
+                else if (itemMonID == 1020)
                 {
                     copyMonObj.transform.localPosition = new Vector3(0.15f, 0, 0);
                 }
-                else if (monID2 == 1026)
+                else if (itemMonID == 1026)
                 {
                     copyMonObj.transform.localPosition = new Vector3(-0.225f, 0, 0);
                 }
@@ -113,31 +113,31 @@ public class UILibraryMonsterNormal : UILibraryMonsterTab
 
                 #region 크기 보정
 
-                if (monID2 == 1029)
+                if (itemMonID == 1029)
                 {
                     monSize *= 0.8f;
                 }
-                else if (monID2 == 1041)
+                else if (itemMonID == 1041)
                 {
                     monSize *= 0.85f;
                 }
-                else if (monID2 == 1042)
+                else if (itemMonID == 1042)
                 {
                     monSize *= 0.85f;
                 }
-                else if (monID2 == 1043)
+                else if (itemMonID == 1043)
                 {
                     monSize *= 1.15f;
                 }
-                else if (monID2 == 1044)
+                else if (itemMonID == 1044)
                 {
                     monSize *= 0.85f;
                 }
-                else if (monID2 == 1045)
+                else if (itemMonID == 1045)
                 {
                     monSize *= 1f;
                 }
-                else if (monID2 == 1049)
+                else if (itemMonID == 1049)
                 {
                     monSize *= 0.85f;
                 }
@@ -155,20 +155,20 @@ public class UILibraryMonsterNormal : UILibraryMonsterTab
                 item.MonsterParent.localScale *= (viewSize);
 
                 Monster copyMon = copyMonObj.GetComponent<Monster>();
-                copyMon.MonsterID = monID2;
+                copyMon.MonsterID = itemMonID;
                 copyMon.SetIconMode(false);
 
                 Action ApplyWord = () => 
-                { item.NameText.text = App.Lang.Word(monID2); };
+                { item.NameText.text = App.Lang.Word(itemMonID); };
 
                 this.txtCanceler.Add(App.OnChangeLang.Subscribe((eLang lang) =>
                 { ApplyWord(); }));
 
-                item.NameText.text = App.Lang.Word(monID2);
+                item.NameText.text = App.Lang.Word(itemMonID);
                 item.NameText.gameObject.SetActive(true);
 
                 item.RemainCount = 0;
-                this.itemList.Add(monID2, item);
+                this.itemList.Add(itemMonID, item);
 
                 yield return null;
             }
